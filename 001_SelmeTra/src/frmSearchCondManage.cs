@@ -1,0 +1,605 @@
+namespace SelmeTra {
+    using STDataTable;
+    using BrariTia;
+    using System;
+    using System.ComponentModel;
+    using System.Drawing;
+    using System.IO;
+    using System.Management;
+    using System.Windows.Forms;
+    using System.Xml;
+
+    /// <summary>
+    /// Dialog over a three-level tree: a root per kind (Search.UserCond for single conditions,
+    /// Search.UserConds for combined), one category per file under it, and one condition per XML
+    /// element inside that file. Every handler reaches the root and the file through
+    /// SelectedNode.Parent chains, so it relies on trvtj_AfterSelect enabling each button only at
+    /// the depth it expects.
+    /// </summary>
+    public class frmSearchCondManage : Form {
+        private Button btnAddKind;
+        private Button btnClose;
+        private Button btnDelKind;
+        private Button btnDelTJ;
+        private Button btnEditKind;
+        private Button btnHelp;
+        private Button btnInputTJ;
+        private Button btnOutTJ;
+        private OpenFileDialog openFD;
+        private TreeView trvtj;
+        private System.ComponentModel.Container components = null;
+
+        public frmSearchCondManage() {
+            this.InitializeComponent();
+        }
+
+        private void btnAddKind_Click(object sender, EventArgs e) {
+            frmSearchManageKindEdit edit = new frmSearchManageKindEdit("", "新增类别");
+            edit.ShowDialog();
+            if (edit.DialogResult == DialogResult.Yes) {
+                for (int i = 0; i < this.trvtj.SelectedNode.Nodes.Count; i++) {
+                    // Uniqueness is checked against the tree, not the disk. Save below overwrites
+                    // any existing file with the same name.
+                    if (this.trvtj.SelectedNode.Nodes[i].Text == edit.gs_Name) {
+                        STPub.Prompt("类别名称相同，请重新输入！", "新增类别");
+                        return;
+                    }
+                }
+                string str = "";
+                // A new category is added under a root node. Its file is the root's path plus the
+                // name plus the extension; a category "A" under Search.UserCond becomes
+                // UserCondPath() + "A.cond". The path is joined without a separator, so the
+                // returned directory must already end in one.
+                if (this.trvtj.SelectedNode.Text == Search.UserCond) {
+                    str = Search.UserCondPath() + edit.gs_Name + ".cond";
+                }
+                else {
+                    str = Search.UserCondsPath() + edit.gs_Name + ".conds";
+                }
+                // An empty <root> is the minimum the import and delete code need, because they
+                // look up "//root" to append to.
+                string xml = "<?xml version='1.0' encoding='utf-8' ?><root></root>";
+                XmlDocument document = new XmlDocument();
+                document.LoadXml(xml);
+                document.Save(str);
+                this.trvtj.SelectedNode.Nodes.Add(edit.gs_Name);
+            }
+        }
+
+        private void btnDelKind_Click(object sender, EventArgs e) {
+            string path = "";
+            if (this.trvtj.SelectedNode.Parent.Text == Search.UserCond) {
+                path = Search.UserCondPath() + this.trvtj.SelectedNode.Text + ".cond";
+            }
+            else {
+                path = Search.UserCondsPath() + this.trvtj.SelectedNode.Text + ".conds";
+            }
+            File.Delete(path);
+            this.trvtj.SelectedNode.Remove();
+        }
+
+        private void btnDelTJ_Click(object sender, EventArgs e) {
+            string xmlFile = "";
+            string tagName = "";
+            // A condition node is two levels below its root, so Parent.Parent identifies the kind
+            // and Parent gives the category file.
+            if (this.trvtj.SelectedNode.Parent.Parent.Text == Search.UserCond) {
+                xmlFile = Search.UserCondPath() + this.trvtj.SelectedNode.Parent.Text + ".cond";
+                tagName = "cond";
+            }
+            else {
+                xmlFile = Search.UserCondsPath() + this.trvtj.SelectedNode.Parent.Text + ".conds";
+                tagName = "conds";
+            }
+            XmlDocument document = new XmlDocument();
+            document.Load(xmlFile);
+            XmlNodeList elementsByTagName = document.GetElementsByTagName(tagName);
+            XmlNode node = document.SelectSingleNode("//root");
+            foreach (XmlNode node2 in elementsByTagName) {
+                // Names are compared after trimming. Only the first element with that name is
+                // removed.
+                if (node2.SelectSingleNode("name").InnerText.Trim() == this.trvtj.SelectedNode.Text) {
+                    node.RemoveChild(node2);
+                    break;
+                }
+            }
+            document.Save(xmlFile);
+            this.trvtj.Nodes.Remove(this.trvtj.SelectedNode);
+        }
+
+        private void btnEditKind_Click(object sender, EventArgs e) {
+            frmSearchManageKindEdit edit = new frmSearchManageKindEdit(this.trvtj.SelectedNode.Text, "编辑类别");
+            edit.ShowDialog();
+            if (edit.DialogResult == DialogResult.Yes) {
+                for (int i = 0; i < this.trvtj.SelectedNode.Parent.Nodes.Count; i++) {
+                    // The node itself is skipped, so keeping the current name does not count as a
+                    // clash.
+                    if ((this.trvtj.SelectedNode.Parent.Nodes[i] != this.trvtj.SelectedNode) && (this.trvtj.SelectedNode.Parent.Nodes[i].Text == edit.gs_Name)) {
+                        STPub.Prompt("类别名称相同，请重新输入！", "编辑类别");
+                        return;
+                    }
+                }
+                string sourceFileName = "";
+                string destFileName = "";
+                if (this.trvtj.SelectedNode.Parent.Text == Search.UserCond) {
+                    sourceFileName = Search.UserCondPath() + this.trvtj.SelectedNode.Text + ".cond";
+                    destFileName = Search.UserCondPath() + edit.gs_Name + ".cond";
+                }
+                else {
+                    sourceFileName = Search.UserCondsPath() + this.trvtj.SelectedNode.Text + ".conds";
+                    destFileName = Search.UserCondsPath() + edit.gs_Name + ".conds";
+                }
+                // The file is renamed before the tree node changes, so if Move throws, the tree
+                // still matches the disk.
+                File.Move(sourceFileName, destFileName);
+                this.trvtj.SelectedNode.Text = edit.gs_Name;
+            }
+        }
+
+        private void btnHelp_Click(object sender, EventArgs e) {
+            STPub.ExecuteFile("http://www.stock-help.example/help.htm");
+        }
+
+        private void btnInputTJ_Click(object sender, EventArgs e) {
+            // A category node is selected here, so Parent is the root that decides the extension
+            // and folder.
+            if (this.trvtj.SelectedNode.Parent.Text == Search.UserCond) {
+                this.openFD.Filter = "脚本文件(*.cond)|*.cond|所有文件(*.*)|*.*";
+                this.openFD.DefaultExt = "cond";
+            }
+            else {
+                this.openFD.Filter = "脚本文件(*.conds)|*.conds|所有文件(*.*)|*.*";
+                this.openFD.DefaultExt = "conds";
+            }
+            this.openFD.CheckFileExists = true;
+            if (this.openFD.ShowDialog() == DialogResult.OK) {
+                // The branch follows DefaultExt as set from the category's root, not the picked
+                // file's extension. A .conds file chosen through "All files" for a
+                // single-condition category still goes to InputCond and fails its format check
+                // there.
+                if (this.openFD.DefaultExt == "cond") {
+                    this.InputCond(this.openFD.FileName, Search.UserCondPath() + this.trvtj.SelectedNode.Parent.Text + ".cond");
+                }
+                else {
+                    this.InputConds(this.openFD.FileName, Search.UserCondsPath() + this.trvtj.SelectedNode.Parent.Text + ".conds");
+                }
+            }
+        }
+
+        private void btnOutTJ_Click(object sender, EventArgs e) {
+            if (this.trvtj.SelectedNode.Parent.Parent.Text == Search.UserCond) {
+                this.openFD.Filter = "脚本文件(*.cond)|*.cond|所有文件(*.*)|*.*";
+                this.openFD.DefaultExt = "cond";
+                // The open dialog serves as a save dialog here. CheckFileExists is turned off
+                // below so a new file name can be entered, and the condition's name is offered as
+                // the default.
+                this.openFD.FileName = this.trvtj.SelectedNode.Text;
+            }
+            else {
+                this.openFD.Filter = "脚本文件(*.conds)|*.conds|所有文件(*.*)|*.*";
+                this.openFD.DefaultExt = "conds";
+                this.openFD.FileName = this.trvtj.SelectedNode.Text;
+            }
+            this.openFD.CheckFileExists = false;
+            if (this.openFD.ShowDialog() == DialogResult.OK) {
+                if (this.openFD.DefaultExt == "cond") {
+                    this.OutCond(Search.UserCondPath() + this.trvtj.SelectedNode.Parent.Text + ".cond", this.trvtj.SelectedNode.Text, this.openFD.FileName);
+                }
+                else {
+                    this.OutConds(Search.UserCondsPath() + this.trvtj.SelectedNode.Parent.Text + ".conds", this.trvtj.SelectedNode.Text, this.openFD.FileName);
+                }
+            }
+        }
+
+        protected override void Dispose(bool disposing) {
+            if (disposing && (this.components != null)) {
+                this.components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// Tests only the direct children of the selected node. The import methods call it with a
+        /// category selected.
+        /// </summary>
+        private bool ExistsName(string s) {
+            for (int i = 0; i < this.trvtj.SelectedNode.Nodes.Count; i++) {
+                if (this.trvtj.SelectedNode.Nodes[i].Text == s) {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private void frmSearchCondManage_KeyDown(object sender, KeyEventArgs e) {
+            // F1 opens the same help page as the Help button.
+            if (e.KeyCode == Keys.F1) {
+                STPub.ExecuteFile("http://www.stock-help.example/help.htm");
+            }
+        }
+
+        private void frmSearchCondManage_KeyPress(object sender, KeyPressEventArgs e) {
+            // Escape (0x1B) sets DialogResult to Cancel, which closes the dialog when it is shown
+            // modally. KeyPreview lets the form see the key before the focused control.
+            if (e.KeyChar == '\x001b') {
+                base.DialogResult = DialogResult.Cancel;
+            }
+        }
+
+        private void frmSearchCondManage_Load(object sender, EventArgs e) {
+            // The icon file is loaded from the application folder, and construction throws if it
+            // is absent.
+            base.Icon = new Icon(Application.StartupPath + @"\stock.ico");
+            ReadCond(this.trvtj);
+        }
+
+        private void InitializeComponent() {
+            this.btnHelp = new Button();
+            this.btnOutTJ = new Button();
+            this.btnClose = new Button();
+            this.btnDelTJ = new Button();
+            this.btnInputTJ = new Button();
+            this.btnAddKind = new Button();
+            this.btnDelKind = new Button();
+            this.btnEditKind = new Button();
+            this.trvtj = new TreeView();
+            this.openFD = new OpenFileDialog();
+            base.SuspendLayout();
+            this.btnHelp.Location = new Point(0xd3, 0xca);
+            this.btnHelp.Name = "btnHelp";
+            this.btnHelp.Size = new Size(80, 0x17);
+            this.btnHelp.TabIndex = 0x16;
+            this.btnHelp.Text = "帮助";
+            this.btnHelp.Click += new EventHandler(this.btnHelp_Click);
+            this.btnOutTJ.Location = new Point(0xd3, 160);
+            this.btnOutTJ.Name = "btnOutTJ";
+            this.btnOutTJ.Size = new Size(80, 0x17);
+            this.btnOutTJ.TabIndex = 0x15;
+            this.btnOutTJ.Text = "导出条件...";
+            this.btnOutTJ.Click += new EventHandler(this.btnOutTJ_Click);
+            this.btnClose.Location = new Point(0xd3, 230);
+            this.btnClose.Name = "btnClose";
+            this.btnClose.Size = new Size(80, 0x17);
+            this.btnClose.TabIndex = 20;
+            this.btnClose.Text = "退出";
+            this.btnDelTJ.Location = new Point(0xd3, 0x84);
+            this.btnDelTJ.Name = "btnDelTJ";
+            this.btnDelTJ.Size = new Size(80, 0x17);
+            this.btnDelTJ.TabIndex = 0x13;
+            this.btnDelTJ.Text = "删除条件";
+            this.btnDelTJ.Click += new EventHandler(this.btnDelTJ_Click);
+            this.btnInputTJ.Location = new Point(0xd3, 0x68);
+            this.btnInputTJ.Name = "btnInputTJ";
+            this.btnInputTJ.Size = new Size(80, 0x17);
+            this.btnInputTJ.TabIndex = 0x12;
+            this.btnInputTJ.Text = "导入条件...";
+            this.btnInputTJ.Click += new EventHandler(this.btnInputTJ_Click);
+            this.btnAddKind.Location = new Point(0xd3, 0x40);
+            this.btnAddKind.Name = "btnAddKind";
+            this.btnAddKind.Size = new Size(80, 0x17);
+            this.btnAddKind.TabIndex = 0x11;
+            this.btnAddKind.Text = "新增类别...";
+            this.btnAddKind.Click += new EventHandler(this.btnAddKind_Click);
+            this.btnDelKind.Location = new Point(0xd3, 9);
+            this.btnDelKind.Name = "btnDelKind";
+            this.btnDelKind.Size = new Size(80, 0x17);
+            this.btnDelKind.TabIndex = 0x10;
+            this.btnDelKind.Text = "删除类别";
+            this.btnDelKind.Click += new EventHandler(this.btnDelKind_Click);
+            this.btnEditKind.Location = new Point(0xd3, 0x24);
+            this.btnEditKind.Name = "btnEditKind";
+            this.btnEditKind.Size = new Size(80, 0x17);
+            this.btnEditKind.TabIndex = 15;
+            this.btnEditKind.Text = "编辑类别...";
+            this.btnEditKind.Click += new EventHandler(this.btnEditKind_Click);
+            this.trvtj.Cursor = Cursors.Hand;
+            this.trvtj.Dock = DockStyle.Left;
+            this.trvtj.HideSelection = false;
+            this.trvtj.HotTracking = true;
+            this.trvtj.ImageIndex = -1;
+            this.trvtj.Location = new Point(0, 0);
+            this.trvtj.Name = "trvtj";
+            this.trvtj.SelectedImageIndex = -1;
+            this.trvtj.Size = new Size(200, 0x10a);
+            this.trvtj.TabIndex = 14;
+            this.trvtj.AfterSelect += new TreeViewEventHandler(this.trvtj_AfterSelect);
+            this.AutoScaleBaseSize = new Size(6, 14);
+            base.ClientSize = new Size(0x12a, 0x10a);
+            base.Controls.Add(this.btnHelp);
+            base.Controls.Add(this.btnOutTJ);
+            base.Controls.Add(this.btnClose);
+            base.Controls.Add(this.btnDelTJ);
+            base.Controls.Add(this.btnInputTJ);
+            base.Controls.Add(this.btnAddKind);
+            base.Controls.Add(this.btnDelKind);
+            base.Controls.Add(this.btnEditKind);
+            base.Controls.Add(this.trvtj);
+            base.KeyPreview = true;
+            base.MaximizeBox = false;
+            base.MinimizeBox = false;
+            base.Name = "frmSearchCondManage";
+            base.ShowInTaskbar = false;
+            base.StartPosition = FormStartPosition.CenterScreen;
+            this.Text = "组合条件管理";
+            base.KeyDown += new KeyEventHandler(this.frmSearchCondManage_KeyDown);
+            base.KeyPress += new KeyPressEventHandler(this.frmSearchCondManage_KeyPress);
+            base.Load += new EventHandler(this.frmSearchCondManage_Load);
+            base.ResumeLayout(false);
+        }
+
+        private void InputCond(string FromF, string ToF) {
+            string xmlFile = "";
+            string str2 = "";
+            string str3 = "";
+            string str4 = "";
+            string str5 = "";
+            string str6 = "";
+            string str7 = "";
+            string str8 = "";
+            string str9 = "";
+            XmlDocument document = new XmlDocument();
+            try {
+                document.Load(FromF);
+                // Only the first <cond> element is imported. A missing child element makes
+                // SelectSingleNode return null, and the resulting exception is caught below and
+                // reported as a bad format, the same as an unparsable file.
+                foreach (XmlNode node in document.GetElementsByTagName("cond")) {
+                    str2 = node.SelectSingleNode("name").InnerText.Trim();
+                    str3 = node.SelectSingleNode("author").InnerText.Trim();
+                    str4 = node.SelectSingleNode("version").InnerText.Trim();
+                    str5 = node.SelectSingleNode("data").InnerText.Trim();
+                    str6 = node.SelectSingleNode("memo").InnerText.Trim();
+                    str7 = node.SelectSingleNode("content").InnerText.Trim();
+                    str8 = node.SelectSingleNode("paralist").InnerText.Trim();
+                    str9 = node.SelectSingleNode("script").InnerText.Trim();
+                    break;
+                }
+            }
+            catch {
+                STPub.Alert("文件格式不正确，不能导入！", "导入");
+                return;
+            }
+            xmlFile = Search.UserCondPath() + this.trvtj.SelectedNode.Text + ".cond";
+            // Keeps asking until the name is unique among the selected category's conditions.
+            // Cancelling returns before the target file is touched, so nothing is written.
+            while (this.ExistsName(str2)) {
+                frmSearchManageKindEdit edit = new frmSearchManageKindEdit(str2, "条件名称重复");
+                edit.ShowDialog();
+                if (edit.DialogResult == DialogResult.Yes) {
+                    str2 = edit.gs_Name;
+                }
+                else {
+                    return;
+                }
+            }
+            // Reusing the document discards the imported file's content; the field values were
+            // already copied into locals above.
+            document.Load(xmlFile);
+            XmlNode newChild = document.SelectSingleNode("//root");
+            XmlElement node4 = document.CreateElement("cond");
+            XmlElement node5 = document.CreateElement("name");
+            node5.InnerText = str2;
+            node4.AppendChild(node5);
+            XmlElement node6 = document.CreateElement("type");
+            // Imported conditions are always stamped with this type, whatever the source file
+            // held.
+            node6.InnerText = "用户";
+            node4.AppendChild(node6);
+            XmlElement node7 = document.CreateElement("author");
+            node7.InnerText = str3;
+            node4.AppendChild(node7);
+            XmlElement node8 = document.CreateElement("version");
+            node8.InnerText = str4;
+            node4.AppendChild(node8);
+            XmlElement node9 = document.CreateElement("data");
+            node9.InnerText = str5;
+            node4.AppendChild(node9);
+            XmlElement node10 = document.CreateElement("memo");
+            node10.InnerText = str6;
+            node4.AppendChild(node10);
+            XmlElement node11 = document.CreateElement("content");
+            node11.InnerText = str7;
+            node4.AppendChild(node11);
+            XmlElement node12 = document.CreateElement("paralist");
+            node12.InnerText = str8;
+            node4.AppendChild(node12);
+            XmlElement node13 = document.CreateElement("script");
+            node13.InnerText = str9;
+            node4.AppendChild(node13);
+            newChild.AppendChild(node4);
+            document.Save(xmlFile);
+            this.trvtj.SelectedNode.Nodes.Add(str2);
+            STPub.Prompt("文件导入成功！", "导入");
+        }
+
+        private void InputConds(string FromF, string ToF) {
+            string xmlFile = "";
+            string str2 = "";
+            string str3 = "";
+            string str4 = "";
+            string str5 = "";
+            string str6 = "";
+            string str7 = "";
+            XmlDocument document = new XmlDocument();
+            try {
+                document.Load(FromF);
+                // Only the first <conds> element is read; missing children end up in the catch
+                // below.
+                foreach (XmlNode node in document.GetElementsByTagName("conds")) {
+                    str2 = node.SelectSingleNode("name").InnerText.Trim();
+                    str3 = node.SelectSingleNode("author").InnerText.Trim();
+                    str4 = node.SelectSingleNode("version").InnerText.Trim();
+                    str5 = node.SelectSingleNode("data").InnerText.Trim();
+                    str6 = node.SelectSingleNode("memo").InnerText.Trim();
+                    str7 = node.SelectSingleNode("fomula").InnerText.Trim();
+                    break;
+                }
+            }
+            catch {
+                STPub.Alert("文件格式不正确，不能导入！", "导入");
+                return;
+            }
+            xmlFile = Search.UserCondsPath() + this.trvtj.SelectedNode.Text + ".conds";
+            // Same rename loop as InputCond, checked against the selected category's combined
+            // conditions.
+            while (this.ExistsName(str2)) {
+                frmSearchManageKindEdit edit = new frmSearchManageKindEdit(str2, "组合名称重复");
+                edit.ShowDialog();
+                if (edit.DialogResult == DialogResult.Yes) {
+                    str2 = edit.gs_Name;
+                }
+                else {
+                    return;
+                }
+            }
+            document.Load(xmlFile);
+            XmlNode newChild = document.SelectSingleNode("//root");
+            XmlElement node3 = document.CreateElement("conds");
+            XmlElement node4 = document.CreateElement("name");
+            node4.InnerText = str2;
+            node3.AppendChild(node4);
+            XmlElement node5 = document.CreateElement("type");
+            node5.InnerText = "用户";
+            node3.AppendChild(node5);
+            XmlElement node6 = document.CreateElement("author");
+            node6.InnerText = str3;
+            node3.AppendChild(node6);
+            XmlElement node7 = document.CreateElement("version");
+            node7.InnerText = str4;
+            node3.AppendChild(node7);
+            XmlElement node8 = document.CreateElement("data");
+            node8.InnerText = str5;
+            node3.AppendChild(node8);
+            XmlElement node9 = document.CreateElement("memo");
+            node9.InnerText = str6;
+            node3.AppendChild(node9);
+            XmlElement node10 = document.CreateElement("fomula");
+            node10.InnerText = str7;
+            node3.AppendChild(node10);
+            newChild.AppendChild(node3);
+            document.Save(xmlFile);
+            this.trvtj.SelectedNode.Nodes.Add(str2);
+            STPub.Prompt("文件导入成功！", "导入");
+        }
+
+        private void OutCond(string FromF, string Name, string ToF) {
+            string str = "";
+            string str2 = "";
+            string str3 = "";
+            string str4 = "";
+            string str5 = "";
+            string str6 = "";
+            string str7 = "";
+            XmlDocument document = new XmlDocument();
+            document.Load(FromF);
+            // If no element matches Name, the locals stay empty and the export still writes a
+            // condition with empty fields.
+            foreach (XmlNode node in document.GetElementsByTagName("cond")) {
+                if (node.SelectSingleNode("name").InnerText.Trim() == Name) {
+                    str = node.SelectSingleNode("author").InnerText.Trim();
+                    str2 = node.SelectSingleNode("version").InnerText.Trim();
+                    str3 = node.SelectSingleNode("data").InnerText.Trim();
+                    str4 = node.SelectSingleNode("memo").InnerText.Trim();
+                    str7 = node.SelectSingleNode("script").InnerText.Trim();
+                    str5 = node.SelectSingleNode("content").InnerText.Trim();
+                    str6 = node.SelectSingleNode("paralist").InnerText.Trim();
+                    break;
+                }
+            }
+            // The matched values must be read before LoadXml replaces the document. LoadXml parses
+            // this concatenated text, so it throws if a field does not form well-formed XML.
+            string xml = "<?xml version='1.0' encoding='utf-8' ?><root><cond><name>" + Name + "</name><type>用户</type><author>" + str + "</author><version>" + str2 + "</version><data>" + str3 + "</data><memo>" + str4 + "</memo><content>" + str5 + "</content><paralist>" + str6 + "</paralist><script>" + STPub.StrToXmlStr(str7) + "</script></cond></root>";
+            document.LoadXml(xml);
+            document.Save(ToF);
+            STPub.Prompt("文件导出完成！", "导出");
+        }
+
+        private void OutConds(string FromF, string Name, string ToF) {
+            string str = "";
+            string str2 = "";
+            string str3 = "";
+            string str4 = "";
+            string str5 = "";
+            XmlDocument document = new XmlDocument();
+            document.Load(FromF);
+            foreach (XmlNode node in document.GetElementsByTagName("conds")) {
+                if (node.SelectSingleNode("name").InnerText.Trim() == Name) {
+                    str = node.SelectSingleNode("author").InnerText.Trim();
+                    str2 = node.SelectSingleNode("version").InnerText.Trim();
+                    str3 = node.SelectSingleNode("data").InnerText.Trim();
+                    str4 = node.SelectSingleNode("memo").InnerText.Trim();
+                    str5 = node.SelectSingleNode("fomula").InnerText.Trim();
+                    break;
+                }
+            }
+            // Same order as OutCond: read the matched values first, then replace the document with
+            // the exported text.
+            string xml = "<?xml version='1.0' encoding='utf-8' ?><root><conds><name>" + Name + "</name><type>用户</type><author>" + str + "</author><version>" + str2 + "</version><data>" + str3 + "</data><memo>" + str4 + "</memo><fomula>" + STPub.StrToXmlStr(str5) + "</fomula></conds></root>";
+            document.LoadXml(xml);
+            document.Save(ToF);
+            STPub.Prompt("文件导出完成！", "导出");
+        }
+
+        /// <summary>
+        /// Rebuilds the whole tree from disk: single conditions first, then combined ones. Each
+        /// file becomes a category named after the file without its extension. Directory.GetFiles
+        /// throws if a folder is missing, and XmlDocument.Load throws on any file that does not
+        /// parse.
+        /// </summary>
+        public static void ReadCond(TreeView trv) {
+            trv.Nodes.Clear();
+            TreeNode node = trv.Nodes.Add(Search.UserCond);
+            string[] files = Directory.GetFiles(Search.UserCondPath(), "*.cond");
+            for (int i = 0; i < files.Length; i++) {
+                TreeNode node2 = node.Nodes.Add(Path.GetFileNameWithoutExtension(files[i]));
+                XmlDocument document = new XmlDocument();
+                document.Load(files[i]);
+                foreach (XmlNode node3 in document.GetElementsByTagName("cond")) {
+                    // Untrimmed text is used here, while the delete, export and rename checks
+                    // compare trimmed names.
+                    node2.Nodes.Add(node3.SelectSingleNode("name").InnerText);
+                }
+            }
+            node = trv.Nodes.Add(Search.UserConds);
+            files = Directory.GetFiles(Search.UserCondsPath(), "*.conds");
+            for (int j = 0; j < files.Length; j++) {
+                TreeNode node4 = node.Nodes.Add(Path.GetFileNameWithoutExtension(files[j]));
+                XmlDocument document2 = new XmlDocument();
+                document2.Load(files[j]);
+                foreach (XmlNode node5 in document2.GetElementsByTagName("conds")) {
+                    node4.Nodes.Add(node5.SelectSingleNode("name").InnerText);
+                }
+            }
+            // The tree is fully expanded so every condition is visible without clicking.
+            trv.ExpandAll();
+        }
+
+        private void trvtj_AfterSelect(object sender, TreeViewEventArgs e) {
+            this.btnDelKind.Enabled = false;
+            this.btnEditKind.Enabled = false;
+            this.btnInputTJ.Enabled = false;
+            this.btnDelTJ.Enabled = false;
+            this.btnAddKind.Enabled = false;
+            this.btnOutTJ.Enabled = false;
+            // All buttons are switched off first, so a selection at any depth not matched below
+            // leaves every action unavailable.
+            if (e.Node != null) {
+                if (e.Node.Parent == null) {
+                    this.btnAddKind.Enabled = true;
+                }
+                else if (e.Node.Parent.Parent == null) {
+                    this.btnInputTJ.Enabled = true;
+                    this.btnEditKind.Enabled = true;
+                    // A category can be deleted only while it has no conditions under it, which is
+                    // why btnDelKind_Click can delete the whole file without checking its
+                    // contents.
+                    this.btnDelKind.Enabled = e.Node.GetNodeCount(true) < 1;
+                }
+                else if (e.Node.Parent.Parent.Parent == null) {
+                    this.btnDelTJ.Enabled = true;
+                    this.btnOutTJ.Enabled = true;
+                }
+            }
+        }
+    }
+}
