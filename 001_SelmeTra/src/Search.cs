@@ -129,7 +129,7 @@ namespace SelmeTra
         // a run failure and leaves the list empty.
         frmProgress fmProcess = new frmProgress(FunLib);
         fmProcess.ShowDialog();
-        CVariable tv = fmProcess.RVar;
+        CVar tv = fmProcess.RVar;
         if (tv == null)
         {
           STPub.Alert("运行错误", "错误");
@@ -234,7 +234,7 @@ namespace SelmeTra
         TE.SetBeginBlock(Sel);
         FunLib.Environment = TE;
 
-        CVariable tv = Run.RunFileFun(FunLib);
+        CVar tv = Run.RunFileFun(FunLib);
         if (tv == null)
         {
           STPub.Alert("运行错误", "错误");

@@ -1232,7 +1232,7 @@ namespace SelmeTra
 		{
             this.Icon = new System.Drawing.Icon(System.Windows.Forms .Application.StartupPath+"\\stock.ico");
 			Search.ReadSearchArea(trv);
-			STData.STPub.SetParentSelect(trv);
+			STPub.SetParentSelect(trv);
 			ReadSearch();
 			// flag is set only after the initial load, so restoring saved checks does not trigger
 			// the cascade.
@@ -1259,7 +1259,7 @@ namespace SelmeTra
 		private void frmSearch_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
 			if(e.KeyCode==System.Windows.Forms.Keys.F1)
-				STData.STPub.ExecuteFile("http://www.stockhelp.example/help.htm");
+				STPub.ExecuteFile("http://www.stockhelp.example/help.htm");
 		}
 
     } // end of public class frmSearch : System.Windows.Forms.Form

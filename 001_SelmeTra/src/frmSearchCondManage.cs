@@ -1,5 +1,4 @@
 namespace SelmeTra {
-    using STDataTable;
     using BrariTia;
     using System;
     using System.ComponentModel;

@@ -4,7 +4,6 @@ using System.IO;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
-using STPublic;
 
 namespace SelmeTra
 {

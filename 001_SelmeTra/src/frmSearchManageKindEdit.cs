@@ -125,7 +125,7 @@ namespace SelmeTra
 			// is left unset.
 			if (txtName.Text.Trim()=="")
 			{
-				STPublic.STPub.Prompt("名称不能为空！","编辑");
+				STPub.Prompt("名称不能为空！","编辑");
 				txtName.Focus();
 				return;
 			}

@@ -397,7 +397,7 @@ namespace SelmeTra
                     FunLib.Environment = env;
                     FunLib.Environment.m_IsUseProgBar = true;
                     FunLib.Environment.m_IsCtrlProgBar = true;
-                    BrariTia.Runtime.STCodeResult Result = BrariTia.Runtime.Run.RunProgBarFun(FunLib);
+                    BrariTia.Runtime.CVar Result = BrariTia.Runtime.Run.RunProgBarFun(FunLib);
                     if (Result!=null)
                     {
                         for (int si = 0; si<STData.CodeTable.TotleNumber; si++)

@@ -643,8 +643,10 @@ namespace BrariTia.Compile
 								}
 								// With no condition, only a placeholder is emitted and no test is
 								// made. The loop's backward jump then lands on whatever
-								// instruction fills that placeholder.
-								if (BTemp0 == BTemp1)
+								// instruction fills that placeholder, whose own jump target is
+								// left alone.
+								bool NoCondition = BTemp0 == BTemp1;
+								if (NoCondition)
 								{
 									Temp0 = new CScriptLink();
 									Temp0 = CScriptLink.AddLink(Temp0);					// 判定式がなければTrue
@@ -741,7 +743,8 @@ namespace BrariTia.Compile
 								TempL = new CLabel();
 								TempL.Type = ELabel.Goto;
 								TempL.RelativeNo = Temp2.No;
-								Temp0.GotoLabel = TempL;
+								if (!NoCondition)
+									Temp0.GotoLabel = TempL;
 
 								while (BCStack.Count > 0										// break continue用　飛び先を作る
 									&& ((SBreakContinue)BCStack.Peek()).n == n)

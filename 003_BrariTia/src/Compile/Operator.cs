@@ -1,5 +1,4 @@
 using System;
-using STData.Source;
 
 namespace BrariTia.Compile
 {

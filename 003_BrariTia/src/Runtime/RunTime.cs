@@ -471,8 +471,12 @@ namespace BrariTia.Runtime
 				// Arguments are evaluated left to right, and each is fully resolved, so array
 				// elements arrive as plain values.
 				CVar Tmp = ComputeValue(TmpNode);
-				// Clearing Temp stops a later operator from reusing this pushed argument as its
-				// result buffer while it sits on the stack.
+				// A named variable or constant is passed as a copy, so the callee's writes to its
+				// parameter stay its own; arrays still share their elements. Clearing Temp stops a
+				// later operator from reusing this pushed argument as its result buffer while it
+				// sits on the stack.
+				if(Tmp != null && Tmp.Temp != 1)
+					Tmp = Tmp.Clone();
 				if(Tmp != null)
 					Tmp.Temp = 0;
 				// A null argument is still pushed, so the argument count and positions stay
@@ -498,6 +502,8 @@ namespace BrariTia.Runtime
 			while(TmpNode != null)
 			{
 				CVar Tmp = ComputeValue(TmpNode);
+				if(Tmp != null && Tmp.Temp != 1)
+					Tmp = Tmp.Clone();
 				if(Tmp != null)
 					Tmp.Temp = 0;
 				BrariTia.ScriptRun.VarStack.Push(Tmp);
@@ -1144,12 +1150,12 @@ namespace BrariTia.Runtime
 				return(null);
 			if(V1.Type == EVarType.Int && V1.IntValue != 0)
 			{
-				// A temporary nonzero int is returned unchanged. It counts as true but may not
-				// equal 1.
+				// A temporary nonzero int is reused as the result, set to 1.
 				if(V1.Temp == 1)
 					Return = V1;
 				else
 					Return = CVar.GetVarTrue();
+				Return.IntValue = 1;
 				return(Return);
 			}
 			CVar V2 = ComputeValue(ComputeTree.Son.Next);
@@ -2577,6 +2583,8 @@ namespace BrariTia.Runtime
 				V = CVar.GetVarFalse();
 			if(STData.AllDayLine.IsReaded(V1.IntValue))
 				V.IntValue = 1;
+			else
+				V.IntValue = 0;
 			return(V);
 		}
 		// Fun_DayLine_SetStockNumber
@@ -2705,10 +2713,12 @@ namespace BrariTia.Runtime
 				V = CVar.GetVarFalse();
 			if(V1 == null || V1.Type != EVarType.String)
 			{
+				V.Type = EVarType.Int;
 				V.IntValue = -1;
 				return(V);
 			}
 			V.IntValue = STData.CodeTable.GetNoOfName(V1.StringValue);
+			V.Type = EVarType.Int;
 			return(V);
 		}
 		// Fun_Stock_GetNoSHCode
@@ -2721,16 +2731,17 @@ namespace BrariTia.Runtime
 				V = V1;
 			else
 				V = CVar.GetVarFalse();
-			if(V2 == null || V2.Type != EVarType.String)
-			{
-				V.IntValue = -1;
-				return(V);
-			}
 			string	SH;
 			if(V1 == null || V1.Type != EVarType.String)
 				SH = "0";
 			else
 				SH = V1.StringValue;
+			V.Type = EVarType.Int;
+			if(V2 == null || V2.Type != EVarType.String)
+			{
+				V.IntValue = -1;
+				return(V);
+			}
 			V.IntValue = STData.CodeTable.GetNoOfCode(SH,V2.StringValue);
 			return(V);
 		}
@@ -3440,7 +3451,7 @@ namespace BrariTia.Runtime
 					if(Result == -1)
 					{
 						CurrentAnalyse = V1.DoubleValue;
-						Result = 0;
+						Result = DayNo - CurrentFunLib.Environment.m_DayNo;
 					}
 					else
 					{
@@ -3489,7 +3500,7 @@ namespace BrariTia.Runtime
 					if(Result == -1)
 					{
 						CurrentAnalyse = V1.DoubleValue;
-						Result = 0;
+						Result = DayNo - CurrentFunLib.Environment.m_DayNo;
 					}
 					else
 					{

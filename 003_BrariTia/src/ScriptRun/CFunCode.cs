@@ -114,6 +114,18 @@ namespace BrariTia.ScriptRun
 
 					case	ECodeType.Ret:	//运行返回
 						RetExpVar = BrariTia.Runtime.RunTime.ComputeValue(pCode.ExpTree);
+						// An int or double value is converted to the declared return type.
+						if (RetExpVar != null && (FunCodeHead.ReturnType == EVarType.Int || FunCodeHead.ReturnType == EVarType.Double)
+							&& (RetExpVar.Type == (byte)EVarType.Int || RetExpVar.Type == (byte)EVarType.Double)
+							&& RetExpVar.Type != (byte)FunCodeHead.ReturnType)
+						{
+							BrariTia.Runtime.CVar Converted = RetExpVar.Clone();
+							if (FunCodeHead.ReturnType == EVarType.Int)
+								Converted.SetValue(RetExpVar.ToInt());
+							else
+								Converted.SetValue(RetExpVar.ToDouble());
+							RetExpVar = Converted;
+						}
 
 						// The matching break pushed by the caller is popped here to drop this
 						// function's stack frame and restore the caller's FunSP.

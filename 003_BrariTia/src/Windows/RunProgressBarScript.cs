@@ -47,12 +47,9 @@ namespace BrariTia.Windows
 		public static CVar Run(CFunLib FunLib, int No, bool IsCtrl)
 		{
 			FunLib.Environment.m_Break=0;
-			// The script itself may assign ProgressBar, txtMsg and btnBreak; they are cleared
-			// afterwards so later calls don't touch controls from this run.
+			// The caller assigns ProgressBar, txtMsg and btnBreak and may run several scripts
+			// through them, so they are kept after the run.
 			CVar v=FunLib.Run(No);
-			ProgressBar=null;
-			txtMsg=null;
-			btnBreak=null;
 			FunLib.Environment.m_IsCtrlProgBar=false;
 			return v;
 		}

@@ -1,0 +1,159 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace SelmeTra
+{
+	/// <summary>
+	/// frmIndex 主窗口：由菜单打开各项功能，列表中显示选股结果
+	/// </summary>
+	public class frmIndex : System.Windows.Forms.Form
+	{
+		private System.Windows.Forms.MainMenu mnuMain;
+		private System.Windows.Forms.MenuItem mnuSystem;
+		private System.Windows.Forms.MenuItem mnuLinkData;
+		private System.Windows.Forms.MenuItem mnuExit;
+		private System.Windows.Forms.MenuItem mnuTool;
+		private System.Windows.Forms.MenuItem mnuFun;
+		private System.Windows.Forms.MenuItem mnuTestExp;
+		public System.Windows.Forms.ListView lsvStock;
+		private System.Windows.Forms.ColumnHeader colCode;
+		private System.Windows.Forms.ColumnHeader colName;
+		private System.Windows.Forms.ColumnHeader colMarket;
+
+		public frmIndex()
+		{
+			InitializeComponent();
+			this.Icon=new Icon(Application.StartupPath+"\\stock.ico");
+		}
+
+		#region Windows 窗体设计器生成的代码
+		private void InitializeComponent()
+		{
+			this.mnuMain = new System.Windows.Forms.MainMenu();
+			this.mnuSystem = new System.Windows.Forms.MenuItem();
+			this.mnuLinkData = new System.Windows.Forms.MenuItem();
+			this.mnuExit = new System.Windows.Forms.MenuItem();
+			this.mnuTool = new System.Windows.Forms.MenuItem();
+			this.mnuFun = new System.Windows.Forms.MenuItem();
+			this.mnuTestExp = new System.Windows.Forms.MenuItem();
+			this.lsvStock = new System.Windows.Forms.ListView();
+			this.colCode = new System.Windows.Forms.ColumnHeader();
+			this.colName = new System.Windows.Forms.ColumnHeader();
+			this.colMarket = new System.Windows.Forms.ColumnHeader();
+			this.SuspendLayout();
+			// 
+			// mnuMain
+			// 
+			this.mnuMain.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					this.mnuSystem,
+																					this.mnuTool});
+			// 
+			// mnuSystem
+			// 
+			this.mnuSystem.Index = 0;
+			this.mnuSystem.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					  this.mnuLinkData,
+																					  this.mnuExit});
+			this.mnuSystem.Text = "系统(&S)";
+			// 
+			// mnuLinkData
+			// 
+			this.mnuLinkData.Index = 0;
+			this.mnuLinkData.Text = "数据源配置";
+			this.mnuLinkData.Click += new System.EventHandler(this.mnuLinkData_Click);
+			// 
+			// mnuExit
+			// 
+			this.mnuExit.Index = 1;
+			this.mnuExit.Text = "退出(&X)";
+			this.mnuExit.Click += new System.EventHandler(this.mnuExit_Click);
+			// 
+			// mnuTool
+			// 
+			this.mnuTool.Index = 1;
+			this.mnuTool.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					this.mnuFun,
+																					this.mnuTestExp});
+			this.mnuTool.Text = "工具(&T)";
+			// 
+			// mnuFun
+			// 
+			this.mnuFun.Index = 0;
+			this.mnuFun.Text = "脚本编译运行";
+			this.mnuFun.Click += new System.EventHandler(this.mnuFun_Click);
+			// 
+			// mnuTestExp
+			// 
+			this.mnuTestExp.Index = 1;
+			this.mnuTestExp.Text = "表达式计算";
+			this.mnuTestExp.Click += new System.EventHandler(this.mnuTestExp_Click);
+			// 
+			// lsvStock
+			// 
+			this.lsvStock.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
+																					   this.colCode,
+																					   this.colName,
+																					   this.colMarket});
+			this.lsvStock.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.lsvStock.FullRowSelect = true;
+			this.lsvStock.Name = "lsvStock";
+			this.lsvStock.TabIndex = 0;
+			this.lsvStock.View = System.Windows.Forms.View.Details;
+			// 
+			// colCode
+			// 
+			this.colCode.Text = "代码";
+			this.colCode.Width = 80;
+			// 
+			// colName
+			// 
+			this.colName.Text = "名称";
+			this.colName.Width = 120;
+			// 
+			// colMarket
+			// 
+			this.colMarket.Text = "市场";
+			this.colMarket.Width = 80;
+			// 
+			// frmIndex
+			// 
+			this.ClientSize = new System.Drawing.Size(640, 440);
+			this.Controls.AddRange(new System.Windows.Forms.Control[] {
+																		  this.lsvStock});
+			this.Menu = this.mnuMain;
+			this.Name = "frmIndex";
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+			this.Text = "股票狙击手";
+			this.ResumeLayout(false);
+		}
+		#endregion
+
+		private void mnuLinkData_Click(object sender, System.EventArgs e)
+		{
+			frmLinkData fld=new frmLinkData();
+			fld.ShowDialog();
+			// 数据源更改后重新启动程序
+			if(fld.gb_OK)
+			{
+				System.Diagnostics.Process.Start(Application.StartupPath+"\\"+STPub.gsSysName,"R");
+				this.Close();
+			}
+		}
+
+		private void mnuExit_Click(object sender, System.EventArgs e)
+		{
+			this.Close();
+		}
+
+		private void mnuFun_Click(object sender, System.EventArgs e)
+		{
+			new BrariTia.Compile.frmFun().ShowDialog();
+		}
+
+		private void mnuTestExp_Click(object sender, System.EventArgs e)
+		{
+			new BrariTia.Compile.frmTestExp().ShowDialog();
+		}
+	}
+}
