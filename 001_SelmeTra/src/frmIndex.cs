@@ -13,6 +13,8 @@ namespace SelmeTra
 		private System.Windows.Forms.MenuItem mnuSystem;
 		private System.Windows.Forms.MenuItem mnuLinkData;
 		private System.Windows.Forms.MenuItem mnuExit;
+		private System.Windows.Forms.MenuItem mnuFunction;
+		private System.Windows.Forms.MenuItem mnuBlockManage;
 		private System.Windows.Forms.MenuItem mnuTool;
 		private System.Windows.Forms.MenuItem mnuFun;
 		private System.Windows.Forms.MenuItem mnuTestExp;
@@ -34,6 +36,8 @@ namespace SelmeTra
 			this.mnuSystem = new System.Windows.Forms.MenuItem();
 			this.mnuLinkData = new System.Windows.Forms.MenuItem();
 			this.mnuExit = new System.Windows.Forms.MenuItem();
+			this.mnuFunction = new System.Windows.Forms.MenuItem();
+			this.mnuBlockManage = new System.Windows.Forms.MenuItem();
 			this.mnuTool = new System.Windows.Forms.MenuItem();
 			this.mnuFun = new System.Windows.Forms.MenuItem();
 			this.mnuTestExp = new System.Windows.Forms.MenuItem();
@@ -47,6 +51,7 @@ namespace SelmeTra
 			// 
 			this.mnuMain.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					this.mnuSystem,
+																					this.mnuFunction,
 																					this.mnuTool});
 			// 
 			// mnuSystem
@@ -69,9 +74,22 @@ namespace SelmeTra
 			this.mnuExit.Text = "退出(&X)";
 			this.mnuExit.Click += new System.EventHandler(this.mnuExit_Click);
 			// 
+			// mnuFunction
+			// 
+			this.mnuFunction.Index = 1;
+			this.mnuFunction.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																						this.mnuBlockManage});
+			this.mnuFunction.Text = "功能(&F)";
+			// 
+			// mnuBlockManage
+			// 
+			this.mnuBlockManage.Index = 0;
+			this.mnuBlockManage.Text = "板块管理";
+			this.mnuBlockManage.Click += new System.EventHandler(this.mnuBlockManage_Click);
+			// 
 			// mnuTool
 			// 
-			this.mnuTool.Index = 1;
+			this.mnuTool.Index = 2;
 			this.mnuTool.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					this.mnuFun,
 																					this.mnuTestExp});
@@ -144,6 +162,11 @@ namespace SelmeTra
 		private void mnuExit_Click(object sender, System.EventArgs e)
 		{
 			this.Close();
+		}
+
+		private void mnuBlockManage_Click(object sender, System.EventArgs e)
+		{
+			new frmBlockManage().ShowDialog();
 		}
 
 		private void mnuFun_Click(object sender, System.EventArgs e)

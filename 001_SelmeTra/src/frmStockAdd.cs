@@ -311,10 +311,10 @@ namespace SelmeTra
 
 			// The category file is named after the parent node. The group being edited always
 			// comes from GatherName.
-			string path=BlockFun.BlockPath()+"\\"+this.trv.SelectedNode.Parent.Text+".Block";
+			string path=BlockFun.BlockPath()+"\\"+this.trv.SelectedNode.Parent.Text+".block";
 			
 			XmlDocument xmldoc=new XmlDocument();
-			xmldoc.Load(BlockFun.BlockPath()+"\\"+GatherName+".Block");
+			xmldoc.Load(BlockFun.BlockPath()+"\\"+GatherName+".block");
 			XmlNodeList blocklist=xmldoc.GetElementsByTagName("block");
 			string shstr="",szstr="";
 			foreach(XmlNode block in blocklist)

@@ -113,7 +113,39 @@ namespace SelmeTra.Tests
         /// <summary>Calls a form's event handler as its control would.</summary>
         public static void Click(object o, string handler)
         {
-            o.GetType().GetMethod(handler, Members).Invoke(o, new object[] { o, EventArgs.Empty });
+            Call(o, handler, o, EventArgs.Empty);
+        }
+
+        /// <summary>Calls a form's own method with the given arguments.</summary>
+        public static object Call(object o, string method, params object[] args)
+        {
+            try
+            {
+                return o.GetType().GetMethod(method, Members).Invoke(o, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        /// <summary>Selects a tree node by its path of texts and raises AfterSelect as a click does.</summary>
+        public static TreeNode Select(object form, string tree, params string[] path)
+        {
+            TreeView trv = Field<TreeView>(form, tree);
+            TreeNodeCollection nodes = trv.Nodes;
+            TreeNode node = null;
+            foreach (string text in path)
+            {
+                node = null;
+                foreach (TreeNode n in nodes)
+                    if (n.Text == text || n.Text.StartsWith(text + "(")) node = n;
+                if (node == null) throw new Exception("no tree node " + text);
+                nodes = node.Nodes;
+            }
+            trv.SelectedNode = node;
+            Call(form, tree + "_AfterSelect", trv, new TreeViewEventArgs(node));
+            return node;
         }
     }
 }
