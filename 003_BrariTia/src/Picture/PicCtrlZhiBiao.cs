@@ -189,9 +189,13 @@ namespace BrariTia.Picture
 			Pic.BeginNo = BeginNo;
 		}
 
+		/// <summary>
+		/// 移动鼠标光标，并由指标的ShowData函数更新数值条
+		/// </summary>
 		public void MouseMoveToX(int X)
 		{
 			Pic.MouseMoveToX(X);
+			if(Pic.m_Fun != null) { Pic.m_Fun.Run("ShowData"); }
 		}
 
 		private void Pic_PicMouseMove(object sender, MouseEventArgs e)
