@@ -15,6 +15,9 @@ namespace SelmeTra
 		private System.Windows.Forms.MenuItem mnuExit;
 		private System.Windows.Forms.MenuItem mnuFunction;
 		private System.Windows.Forms.MenuItem mnuBlockManage;
+		private System.Windows.Forms.MenuItem mnuSearch;
+		private System.Windows.Forms.MenuItem mnuSearchManage;
+		private System.Windows.Forms.MenuItem mnuSearchCondManage;
 		private System.Windows.Forms.MenuItem mnuTool;
 		private System.Windows.Forms.MenuItem mnuFun;
 		private System.Windows.Forms.MenuItem mnuTestExp;
@@ -38,6 +41,9 @@ namespace SelmeTra
 			this.mnuExit = new System.Windows.Forms.MenuItem();
 			this.mnuFunction = new System.Windows.Forms.MenuItem();
 			this.mnuBlockManage = new System.Windows.Forms.MenuItem();
+			this.mnuSearch = new System.Windows.Forms.MenuItem();
+			this.mnuSearchManage = new System.Windows.Forms.MenuItem();
+			this.mnuSearchCondManage = new System.Windows.Forms.MenuItem();
 			this.mnuTool = new System.Windows.Forms.MenuItem();
 			this.mnuFun = new System.Windows.Forms.MenuItem();
 			this.mnuTestExp = new System.Windows.Forms.MenuItem();
@@ -78,12 +84,33 @@ namespace SelmeTra
 			// 
 			this.mnuFunction.Index = 1;
 			this.mnuFunction.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																						this.mnuSearch,
+																						this.mnuSearchManage,
+																						this.mnuSearchCondManage,
 																						this.mnuBlockManage});
 			this.mnuFunction.Text = "功能(&F)";
 			// 
+			// mnuSearch
+			// 
+			this.mnuSearch.Index = 0;
+			this.mnuSearch.Text = "条件选股";
+			this.mnuSearch.Click += new System.EventHandler(this.mnuSearch_Click);
+			// 
+			// mnuSearchManage
+			// 
+			this.mnuSearchManage.Index = 1;
+			this.mnuSearchManage.Text = "条件管理";
+			this.mnuSearchManage.Click += new System.EventHandler(this.mnuSearchManage_Click);
+			// 
+			// mnuSearchCondManage
+			// 
+			this.mnuSearchCondManage.Index = 2;
+			this.mnuSearchCondManage.Text = "条件公式管理";
+			this.mnuSearchCondManage.Click += new System.EventHandler(this.mnuSearchCondManage_Click);
+			// 
 			// mnuBlockManage
 			// 
-			this.mnuBlockManage.Index = 0;
+			this.mnuBlockManage.Index = 3;
 			this.mnuBlockManage.Text = "板块管理";
 			this.mnuBlockManage.Click += new System.EventHandler(this.mnuBlockManage_Click);
 			// 
@@ -162,6 +189,24 @@ namespace SelmeTra
 		private void mnuExit_Click(object sender, System.EventArgs e)
 		{
 			this.Close();
+		}
+
+		private void mnuSearch_Click(object sender, System.EventArgs e)
+		{
+			frmSearch frm=new frmSearch();
+			// 退出并显示：选股结果显示在主窗口的列表中
+			if(frm.ShowDialog()==DialogResult.Yes && frm.gs_Kind=="Show")
+				Search.SetCloseShow(lsvStock);
+		}
+
+		private void mnuSearchManage_Click(object sender, System.EventArgs e)
+		{
+			new frmSearchManage().ShowDialog();
+		}
+
+		private void mnuSearchCondManage_Click(object sender, System.EventArgs e)
+		{
+			new frmSearchCondManage().ShowDialog();
 		}
 
 		private void mnuBlockManage_Click(object sender, System.EventArgs e)

@@ -556,6 +556,7 @@ namespace SelmeTra
             this.btnClose.Size = new System.Drawing.Size(80, 23);
             this.btnClose.TabIndex = 5;
             this.btnClose.Text = "退出";
+            this.btnClose.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             // 
             // btnCloseShow
             // 
@@ -1183,7 +1184,7 @@ namespace SelmeTra
 			{
 				if(!gb_sys&&trvtj.SelectedNode.Parent!=null)
 					this.btnSaveJB.Enabled=true;
-				if(this.gs_Script!="")
+				if(this.txtjb.ReadOnly)
 					this.btnSaveJB.Enabled=false;
 			}
 		}

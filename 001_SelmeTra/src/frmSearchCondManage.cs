@@ -35,7 +35,7 @@ namespace SelmeTra {
         private void btnAddKind_Click(object sender, EventArgs e) {
             frmSearchManageKindEdit edit = new frmSearchManageKindEdit("", "新增类别");
             edit.ShowDialog();
-            if (edit.DialogResult == DialogResult.Yes) {
+            if (edit.DialogResult == DialogResult.OK) {
                 for (int i = 0; i < this.trvtj.SelectedNode.Nodes.Count; i++) {
                     // Uniqueness is checked against the tree, not the disk. Save below overwrites
                     // any existing file with the same name.
@@ -109,7 +109,7 @@ namespace SelmeTra {
         private void btnEditKind_Click(object sender, EventArgs e) {
             frmSearchManageKindEdit edit = new frmSearchManageKindEdit(this.trvtj.SelectedNode.Text, "编辑类别");
             edit.ShowDialog();
-            if (edit.DialogResult == DialogResult.Yes) {
+            if (edit.DialogResult == DialogResult.OK) {
                 for (int i = 0; i < this.trvtj.SelectedNode.Parent.Nodes.Count; i++) {
                     // The node itself is skipped, so keeping the current name does not count as a
                     // clash.
@@ -261,6 +261,7 @@ namespace SelmeTra {
             this.btnClose.Size = new Size(80, 0x17);
             this.btnClose.TabIndex = 20;
             this.btnClose.Text = "退出";
+            this.btnClose.DialogResult = DialogResult.Cancel;
             this.btnDelTJ.Location = new Point(0xd3, 0x84);
             this.btnDelTJ.Name = "btnDelTJ";
             this.btnDelTJ.Size = new Size(80, 0x17);
@@ -364,7 +365,7 @@ namespace SelmeTra {
             while (this.ExistsName(str2)) {
                 frmSearchManageKindEdit edit = new frmSearchManageKindEdit(str2, "条件名称重复");
                 edit.ShowDialog();
-                if (edit.DialogResult == DialogResult.Yes) {
+                if (edit.DialogResult == DialogResult.OK) {
                     str2 = edit.gs_Name;
                 }
                 else {
@@ -444,7 +445,7 @@ namespace SelmeTra {
             while (this.ExistsName(str2)) {
                 frmSearchManageKindEdit edit = new frmSearchManageKindEdit(str2, "组合名称重复");
                 edit.ShowDialog();
-                if (edit.DialogResult == DialogResult.Yes) {
+                if (edit.DialogResult == DialogResult.OK) {
                     str2 = edit.gs_Name;
                 }
                 else {

@@ -17,7 +17,10 @@ namespace SelmeTra.Tests
         static readonly BlockingCollection<Action> Work = new BlockingCollection<Action>();
         static readonly List<KeyValuePair<string, Action<Form>>> Answers = new List<KeyValuePair<string, Action<Form>>>();
         public static readonly List<string> Messages = new List<string>();
-        static System.Windows.Forms.Timer timer;
+        static int timers;
+        static readonly Dictionary<Form, Action<Form>> Again = new Dictionary<Form, Action<Form>>();
+        static readonly HashSet<Form> Watched = new HashSet<Form>();
+        static Exception Failure;
 
         static Ui()
         {
@@ -36,18 +39,22 @@ namespace SelmeTra.Tests
                 {
                     try
                     {
-                        if (timer == null)
+                        // Mono does not fire a timer again while its tick runs, and an answer can open the
+                        // next modal window, so each level of nesting needs a timer of its own.
+                        for (; timers < 5; timers++)
                         {
-                            timer = new System.Windows.Forms.Timer { Interval = 50 };
+                            var timer = new System.Windows.Forms.Timer { Interval = 40 + timers * 7 };
                             timer.Tick += (s, e) => Answer();
                             timer.Start();
                         }
                         Answers.Clear();
                         Messages.Clear();
+                        Failure = null;
                         action();
+                        if (Failure != null) throw Failure;
                         Assert(Answers.Count == 0, "a window the test answers was not shown: " + (Answers.Count > 0 ? Answers[0].Key : ""));
                     }
-                    catch (Exception e) { error = e; }
+                    catch (Exception e) { error = Failure ?? e; }
                     finally { done.Set(); }
                 });
                 if (!done.Wait(TimeSpan.FromMinutes(2)))
@@ -69,6 +76,28 @@ namespace SelmeTra.Tests
             Answers.Add(new KeyValuePair<string, Action<Form>>("MessageBoxForm", f => { f.DialogResult = result; }));
         }
 
+        /// <summary>Queues an answer to the next file dialog: the path is typed as its file name and opened.</summary>
+        public static void OnFile(FileDialog dialog, string path)
+        {
+            // Mono's dialog fills in its own file name while it opens, so the answer waits a few ticks.
+            int wait = 4;
+            Action<Form> answer = null;
+            answer = f =>
+            {
+                if (wait-- > 0)
+                {
+                    Again[f] = answer;
+                    return;
+                }
+                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Members).GetValue(dialog)).Text = path;
+                typeof(FileDialog).GetMethod("OnClickOpenSaveButton", Members).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                // The first click may only move the dialog to the file's folder: the same dialog is
+                // answered again on the next tick while it stays open.
+                if (f.Visible) Again[f] = answer;
+            };
+            Answers.Add(new KeyValuePair<string, Action<Form>>("DialogForm", answer));
+        }
+
         static void Assert(bool ok, string message)
         {
             if (!ok) throw new Exception(message);
@@ -76,8 +105,15 @@ namespace SelmeTra.Tests
 
         static void Answer()
         {
-            foreach (Form f in Application.OpenForms)
+            foreach (Form f in new List<Form>(System.Linq.Enumerable.Cast<Form>(Application.OpenForms)))
             {
+                Action<Form> again;
+                if (Again.TryGetValue(f, out again))
+                {
+                    Again.Remove(f);
+                    if (f.Visible) again(f);
+                    return;
+                }
                 if (!f.Visible || !f.Modal || f.Tag as string == "answered") continue;
                 string name = f.GetType().Name;
                 if (name == "MessageBoxForm")
@@ -92,7 +128,19 @@ namespace SelmeTra.Tests
                 var answer = Answers[at].Value;
                 Answers.RemoveAt(at);
                 f.Tag = "answered";
-                answer(f);
+                // A dialog object shown again (a file dialog is) is a new window to answer.
+                if (Watched.Add(f))
+                    f.VisibleChanged += (s, e) => { if (!f.Visible) { f.Tag = null; Again.Remove(f); } };
+                try
+                {
+                    answer(f);
+                }
+                catch (Exception e)
+                {
+                    // The window is closed so the code under test returns; the failure is reported by Run.
+                    Failure = Failure ?? e;
+                    if (!f.IsDisposed) f.DialogResult = DialogResult.Cancel;
+                }
                 return;
             }
         }
@@ -144,7 +192,8 @@ namespace SelmeTra.Tests
                 nodes = node.Nodes;
             }
             trv.SelectedNode = node;
-            Call(form, tree + "_AfterSelect", trv, new TreeViewEventArgs(node));
+            if (form.GetType().GetMethod(tree + "_AfterSelect", Members) != null)
+                Call(form, tree + "_AfterSelect", trv, new TreeViewEventArgs(node));
             return node;
         }
     }
