@@ -18,6 +18,7 @@ namespace SelmeTra
 		private System.Windows.Forms.MenuItem mnuSearch;
 		private System.Windows.Forms.MenuItem mnuSearchManage;
 		private System.Windows.Forms.MenuItem mnuSearchCondManage;
+		private System.Windows.Forms.MenuItem mnuStockOrder;
 		private System.Windows.Forms.MenuItem mnuTool;
 		private System.Windows.Forms.MenuItem mnuFun;
 		private System.Windows.Forms.MenuItem mnuTestExp;
@@ -44,6 +45,7 @@ namespace SelmeTra
 			this.mnuSearch = new System.Windows.Forms.MenuItem();
 			this.mnuSearchManage = new System.Windows.Forms.MenuItem();
 			this.mnuSearchCondManage = new System.Windows.Forms.MenuItem();
+			this.mnuStockOrder = new System.Windows.Forms.MenuItem();
 			this.mnuTool = new System.Windows.Forms.MenuItem();
 			this.mnuFun = new System.Windows.Forms.MenuItem();
 			this.mnuTestExp = new System.Windows.Forms.MenuItem();
@@ -87,7 +89,8 @@ namespace SelmeTra
 																						this.mnuSearch,
 																						this.mnuSearchManage,
 																						this.mnuSearchCondManage,
-																						this.mnuBlockManage});
+																						this.mnuBlockManage,
+																						this.mnuStockOrder});
 			this.mnuFunction.Text = "功能(&F)";
 			// 
 			// mnuSearch
@@ -113,6 +116,12 @@ namespace SelmeTra
 			this.mnuBlockManage.Index = 3;
 			this.mnuBlockManage.Text = "板块管理";
 			this.mnuBlockManage.Click += new System.EventHandler(this.mnuBlockManage_Click);
+			// 
+			// mnuStockOrder
+			// 
+			this.mnuStockOrder.Index = 4;
+			this.mnuStockOrder.Text = "股市排行";
+			this.mnuStockOrder.Click += new System.EventHandler(this.mnuStockOrder_Click);
 			// 
 			// mnuTool
 			// 
@@ -212,6 +221,11 @@ namespace SelmeTra
 		private void mnuBlockManage_Click(object sender, System.EventArgs e)
 		{
 			new frmBlockManage().ShowDialog();
+		}
+
+		private void mnuStockOrder_Click(object sender, System.EventArgs e)
+		{
+			new frmStockOrder("").ShowDialog();
 		}
 
 		private void mnuFun_Click(object sender, System.EventArgs e)
