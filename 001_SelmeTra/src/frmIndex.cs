@@ -19,6 +19,8 @@ namespace SelmeTra
 		private System.Windows.Forms.MenuItem mnuSearchManage;
 		private System.Windows.Forms.MenuItem mnuSearchCondManage;
 		private System.Windows.Forms.MenuItem mnuStockOrder;
+		private System.Windows.Forms.MenuItem mnuWarn;
+		private System.Windows.Forms.MenuItem mnuZHPG;
 		private System.Windows.Forms.MenuItem mnuTool;
 		private System.Windows.Forms.MenuItem mnuFun;
 		private System.Windows.Forms.MenuItem mnuTestExp;
@@ -46,6 +48,8 @@ namespace SelmeTra
 			this.mnuSearchManage = new System.Windows.Forms.MenuItem();
 			this.mnuSearchCondManage = new System.Windows.Forms.MenuItem();
 			this.mnuStockOrder = new System.Windows.Forms.MenuItem();
+			this.mnuWarn = new System.Windows.Forms.MenuItem();
+			this.mnuZHPG = new System.Windows.Forms.MenuItem();
 			this.mnuTool = new System.Windows.Forms.MenuItem();
 			this.mnuFun = new System.Windows.Forms.MenuItem();
 			this.mnuTestExp = new System.Windows.Forms.MenuItem();
@@ -90,7 +94,9 @@ namespace SelmeTra
 																						this.mnuSearchManage,
 																						this.mnuSearchCondManage,
 																						this.mnuBlockManage,
-																						this.mnuStockOrder});
+																						this.mnuStockOrder,
+																						this.mnuWarn,
+																						this.mnuZHPG});
 			this.mnuFunction.Text = "功能(&F)";
 			// 
 			// mnuSearch
@@ -122,6 +128,18 @@ namespace SelmeTra
 			this.mnuStockOrder.Index = 4;
 			this.mnuStockOrder.Text = "股市排行";
 			this.mnuStockOrder.Click += new System.EventHandler(this.mnuStockOrder_Click);
+			// 
+			// mnuWarn
+			// 
+			this.mnuWarn.Index = 5;
+			this.mnuWarn.Text = "预警管理";
+			this.mnuWarn.Click += new System.EventHandler(this.mnuWarn_Click);
+			// 
+			// mnuZHPG
+			// 
+			this.mnuZHPG.Index = 6;
+			this.mnuZHPG.Text = "综合评估";
+			this.mnuZHPG.Click += new System.EventHandler(this.mnuZHPG_Click);
 			// 
 			// mnuTool
 			// 
@@ -226,6 +244,16 @@ namespace SelmeTra
 		private void mnuStockOrder_Click(object sender, System.EventArgs e)
 		{
 			new frmStockOrder("").ShowDialog();
+		}
+
+		private void mnuWarn_Click(object sender, System.EventArgs e)
+		{
+			new frmWarn().ShowDialog();
+		}
+
+		private void mnuZHPG_Click(object sender, System.EventArgs e)
+		{
+			new frmZHPG().ShowDialog();
 		}
 
 		private void mnuFun_Click(object sender, System.EventArgs e)

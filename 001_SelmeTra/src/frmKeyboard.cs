@@ -137,7 +137,7 @@ namespace SelmeTra
 				gi_No=(int)aNo[i];
 				// Setting DialogResult closes the modal dialog; with no selection nothing is
 				// returned and it stays open.
-				DialogResult=DialogResult.Yes;
+				DialogResult=DialogResult.OK;
 			}
 		}
 

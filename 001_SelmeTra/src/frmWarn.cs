@@ -174,6 +174,7 @@ namespace SelmeTra
 			this.btnClose.Size = new System.Drawing.Size(80, 23);
 			this.btnClose.TabIndex = 12;
 			this.btnClose.Text = "退出";
+			this.btnClose.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			// 
 			// btnHelp
 			// 
@@ -322,7 +323,7 @@ namespace SelmeTra
 			if (n_Count == 1) b_SigeWarn = true;		// 如果选中了多个预警条件，不读取选中预警条件的个股池条件
 			frmWarnAddStock ds = new frmWarnAddStock(b_SigeWarn,s_Warn);
 			ds.ShowDialog();
-			if (ds.DialogResult != DialogResult.Yes) return;
+			if (ds.DialogResult != DialogResult.OK) return;
 			
 			string p_File = STPub.WarnPath() + "Config.warn";
 			XmlDocument xmldoc = new XmlDocument();

@@ -370,6 +370,7 @@ namespace SelmeTra
             this.btnClose.Name = "btnClose";
             this.btnClose.TabIndex = 12;
             this.btnClose.Text = "取消";
+            this.btnClose.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             // 
             // frmWarnAddStock
             // 

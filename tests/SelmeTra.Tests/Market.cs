@@ -33,7 +33,11 @@ namespace SelmeTra.Tests
                 new frmFlash().ShowDialog();
             });
             Assert.False(Run.Err.IsErr(), Run.Err.ErrMsg);
+            UnreadAtLoad = !AllDayLine.IsReaded(No("600005"));
         }
+
+        /// <summary>Day lines load on first use: the load itself reads none.</summary>
+        public static bool UnreadAtLoad;
 
         static string FindMarket()
         {

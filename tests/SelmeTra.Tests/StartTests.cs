@@ -36,7 +36,7 @@ namespace SelmeTra.Tests
         public void DayLinesLoadOnFirstUseAndAStockWithoutFileHasNone()
         {
             int no = Market.No("600005");
-            Assert.False(AllDayLine.IsReaded(no));
+            Assert.True(Market.UnreadAtLoad);
             var env = new CEnvironment();
             Assert.True(env.SetCurrentStock(no));
             double[][] bars = Market.Bars("sh600005");
