@@ -39,22 +39,9 @@ namespace SelmeTra.Tests
             return lsv.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
         }
 
-        /// <summary>Shows frmSearch as the main window does and acts on it; files it changes are restored.</summary>
         static void WithSearch(Action<frmSearch> act, params string[] keep)
         {
-            var saved = keep.ToDictionary(f => f, File.ReadAllText);
-            try
-            {
-                Ui.Run(() =>
-                {
-                    Ui.On<frmSearch>(f => { act(f); f.Close(); });
-                    new frmSearch().ShowDialog();
-                });
-            }
-            finally
-            {
-                foreach (var f in saved) File.WriteAllText(f.Key, f.Value);
-            }
+            Ui.FromMenu("mnuSearch_Click", act, keep);
         }
 
         static void Choose(frmSearch f, string name)

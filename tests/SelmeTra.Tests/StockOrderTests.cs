@@ -23,21 +23,9 @@ namespace SelmeTra.Tests
             return lsv.Items.Cast<ListViewItem>().Select(i => i.SubItems[col].Text).ToArray();
         }
 
-        /// <summary>Shows frmStockOrder as the main window does; Config.list is restored after.</summary>
         static void WithOrder(Action<frmStockOrder, ListView> act)
         {
-            string saved = File.ReadAllText(Config);
-            try
-            {
-                Ui.Run(() =>
-                {
-                    var index = new frmIndex();
-                    Ui.On<frmStockOrder>(f => { act(f, Ui.Field<ListView>(f, "lsvStock")); f.Close(); });
-                    Ui.Click(index, "mnuStockOrder_Click");
-                    index.Dispose();
-                });
-            }
-            finally { File.WriteAllText(Config, saved); }
+            Ui.FromMenu<frmStockOrder>("mnuStockOrder_Click", f => act(f, Ui.Field<ListView>(f, "lsvStock")), Config);
         }
 
         /// <summary>Checks a ranking's column against the day lines of each listed stock, and its order.</summary>

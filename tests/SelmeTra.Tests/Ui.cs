@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -62,6 +63,30 @@ namespace SelmeTra.Tests
             }
             if (error != null)
                 throw new Exception(error.Message, error);
+        }
+
+        /// <summary>
+        /// Opens a form from the main window's menu as a user does, acts on it and closes it; the
+        /// files it may change are restored afterwards.
+        /// </summary>
+        public static void FromMenu<T>(string menu, Action<T> act, params string[] keep) where T : Form
+        {
+            var saved = new Dictionary<string, string>();
+            foreach (string file in keep) saved[file] = File.ReadAllText(file);
+            try
+            {
+                Run(() =>
+                {
+                    var index = new frmIndex();
+                    On<T>(f => { act(f); f.Close(); });
+                    Click(index, menu);
+                    index.Dispose();
+                });
+            }
+            finally
+            {
+                foreach (var file in saved) File.WriteAllText(file.Key, file.Value);
+            }
         }
 
         /// <summary>Queues an answer to the next shown form of type T.</summary>

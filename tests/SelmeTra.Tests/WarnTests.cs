@@ -14,18 +14,7 @@ namespace SelmeTra.Tests
 
         static void WithWarn(Action<frmWarn> act)
         {
-            string saved = File.ReadAllText(Config);
-            try
-            {
-                Ui.Run(() =>
-                {
-                    var index = new frmIndex();
-                    Ui.On<frmWarn>(f => { act(f); f.Close(); });
-                    Ui.Click(index, "mnuWarn_Click");
-                    index.Dispose();
-                });
-            }
-            finally { File.WriteAllText(Config, saved); }
+            Ui.FromMenu("mnuWarn_Click", act, Config);
         }
 
         static void Choose(frmWarn f, string name)
