@@ -25,13 +25,11 @@ namespace BrariTia.Picture
 		private System.Windows.Forms.PictureBox picText;
 		private System.Windows.Forms.Label lblName;
 
-		private int m_PicNo;
 		private CEnvironment m_Environment = null;
 		private int m_TextX = 0;
 
 		public PicCtrlZhiBiao(int PicNo)
 		{
-			m_PicNo = PicNo;
 			InitializeComponent();
 			picText.Image = new Bitmap(1000, 16);
 		}
