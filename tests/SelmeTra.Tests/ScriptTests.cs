@@ -112,6 +112,17 @@ int Fact(int n)
             Assert.NotNull(Run.Err.ErrMsg);
             Assert.Null(Run.CompileFile("int main()\r\n{\r\n\treturn 1\r\n"));
             Assert.True(Run.Err.IsErr());
+            // RunFileScript keeps the compile error
+            Assert.Null(Run.RunFileScript("int main()\r\n{\r\n\tint a = 1;\r\n\tif(a > 0 return a;\r\n\treturn 0;\r\n}"));
+            Assert.True(Run.Err.IsErr());
+            Assert.Equal(4, Run.Err.ErrRow);
+            Assert.NotNull(Run.Err.ErrMsg);
+        }
+
+        [Fact]
+        public void BracedIfAsTheBodyOfABracelessStatement()
+        {
+            Assert.Equal("2 1", RunScript("string main(){ int j; int x = 0; int y = 0; for(j=0;j<4;j++) if(j>1) { x=x+1; } if(x > 1) if(x < 3) { y = 1; } return ToString(x) + \" \" + ToString(y); }"));
         }
 
         [Fact]

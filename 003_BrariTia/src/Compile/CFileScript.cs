@@ -1368,8 +1368,19 @@ namespace BrariTia.Compile
 					{
 						case EKeyword.IF:
 						{
-							Token = Token.Next;
-							Token = FindBlockEnd(Token);
+							// As with while, the bracketed condition is skipped first, so a '{'
+							// right after it opens the body.
+							CToken Bracket = Token.Next;
+							if (Bracket != null && IsLeftBraket(Bracket))
+							{
+								Token = FindBraketBlock(Bracket);
+								if (Token == null)
+								{
+									MakeErr(SyntaxErrMsg.MORE_BRACKET, Bracket);
+									return null;
+								}
+							}
+							Token = FindBlockEnd(Token.Next);
 							if (Token == null)
 							{
 								return null;

@@ -148,9 +148,10 @@ namespace BrariTia.Runtime
 		/// <returns>返回函数的值，系统通过CError指示运行是否有误</returns>
 		public static CVar RunFileFun(CFunLib FunLib)
 		{
-			Run.Err.ClearErr();
+			// A null library is a failed compile, whose error stays in Err.
 			if(FunLib == null)
 				return null;
+			Run.Err.ClearErr();
 			return FunLib.Run(0);
 		}
 		/// <summary>
@@ -161,9 +162,9 @@ namespace BrariTia.Runtime
 		/// <returns>返回函数返回值，系统通过CError指示运行是否有误</returns>
 		public static CVar RunFileFun(CFunLib FunLib,int FunNo)
 		{
-			Run.Err.ClearErr();
 			if(FunLib == null)
 				return null;
+			Run.Err.ClearErr();
 			return FunLib.Run(FunNo);
 		}
 
