@@ -103,7 +103,10 @@ namespace SelmeTra {
                 }
             }
             document.Save(xmlFile);
-            this.trvtj.Nodes.Remove(this.trvtj.SelectedNode);
+            // As in frmSearchManage: removed from its own category, which is then selected.
+            TreeNode kind = this.trvtj.SelectedNode.Parent;
+            this.trvtj.SelectedNode.Remove();
+            this.trvtj.SelectedNode = kind;
         }
 
         private void btnEditKind_Click(object sender, EventArgs e) {
@@ -507,8 +510,8 @@ namespace SelmeTra {
                 }
             }
             // The matched values must be read before LoadXml replaces the document. LoadXml parses
-            // this concatenated text, so it throws if a field does not form well-formed XML.
-            string xml = "<?xml version='1.0' encoding='utf-8' ?><root><cond><name>" + Name + "</name><type>用户</type><author>" + str + "</author><version>" + str2 + "</version><data>" + str3 + "</data><memo>" + str4 + "</memo><content>" + str5 + "</content><paralist>" + str6 + "</paralist><script>" + STPub.StrToXmlStr(str7) + "</script></cond></root>";
+            // this concatenated text, so each field is escaped first, as frmSearchManage does.
+            string xml = "<?xml version='1.0' encoding='utf-8' ?><root><cond><name>" + System.Security.SecurityElement.Escape(Name) + "</name><type>用户</type><author>" + System.Security.SecurityElement.Escape(str) + "</author><version>" + System.Security.SecurityElement.Escape(str2) + "</version><data>" + System.Security.SecurityElement.Escape(str3) + "</data><memo>" + System.Security.SecurityElement.Escape(str4) + "</memo><content>" + System.Security.SecurityElement.Escape(str5) + "</content><paralist>" + System.Security.SecurityElement.Escape(str6) + "</paralist><script>" + STPub.StrToXmlStr(str7) + "</script></cond></root>";
             document.LoadXml(xml);
             document.Save(ToF);
             STPub.Prompt("文件导出完成！", "导出");
@@ -534,7 +537,7 @@ namespace SelmeTra {
             }
             // Same order as OutCond: read the matched values first, then replace the document with
             // the exported text.
-            string xml = "<?xml version='1.0' encoding='utf-8' ?><root><conds><name>" + Name + "</name><type>用户</type><author>" + str + "</author><version>" + str2 + "</version><data>" + str3 + "</data><memo>" + str4 + "</memo><fomula>" + STPub.StrToXmlStr(str5) + "</fomula></conds></root>";
+            string xml = "<?xml version='1.0' encoding='utf-8' ?><root><conds><name>" + System.Security.SecurityElement.Escape(Name) + "</name><type>用户</type><author>" + System.Security.SecurityElement.Escape(str) + "</author><version>" + System.Security.SecurityElement.Escape(str2) + "</version><data>" + System.Security.SecurityElement.Escape(str3) + "</data><memo>" + System.Security.SecurityElement.Escape(str4) + "</memo><fomula>" + STPub.StrToXmlStr(str5) + "</fomula></conds></root>";
             document.LoadXml(xml);
             document.Save(ToF);
             STPub.Prompt("文件导出完成！", "导出");

@@ -446,7 +446,11 @@ namespace SelmeTra
 				}
 
 			oXmlDom2.Save(file);
-			trvtj.Nodes.Remove(trvtj.SelectedNode);
+			// The entry is removed from its own category (Mono's top-level collection ignores a
+			// deeper node), and selecting the category sets the buttons as a click does.
+			TreeNode kind=trvtj.SelectedNode.Parent;
+			trvtj.SelectedNode.Remove();
+			trvtj.SelectedNode=kind;
 		}
 
 		private void btnClose_Click(object sender, System.EventArgs e)

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Windows.Forms;
+using System.Xml;
 using Xunit;
 
 namespace SelmeTra.Tests
@@ -17,6 +18,16 @@ namespace SelmeTra.Tests
             return Path.Combine(Path.GetTempPath(), name);
         }
 
+        /// <summary>After a delete the tree shows the category, empty and selected, with the buttons of a category.</summary>
+        static void AtEmptyCategory(Form frm, string category)
+        {
+            TreeNode kind = Ui.Field<TreeView>(frm, "trvtj").SelectedNode;
+            Assert.Equal(category, kind.Text);
+            Assert.Empty(kind.Nodes);
+            Assert.True(Ui.Field<Button>(frm, "btnDelKind").Enabled);
+            Assert.False(Ui.Field<Button>(frm, "btnDelTJ").Enabled);
+        }
+
         [Fact]
         public void ScriptCategoriesAndConditions()
         {
@@ -26,7 +37,7 @@ namespace SelmeTra.Tests
             Ui.Run(() =>
             {
                 var frm = new frmSearchManage();
-                Ui.Click(frm, "frmSearchManage_Load");
+                frm.Show();
                 var openFD = Ui.Field<OpenFileDialog>(frm, "openFD");
 
                 Ui.Select(frm, "trvtj", "用户脚本");
@@ -55,7 +66,7 @@ namespace SelmeTra.Tests
 
                 Ui.Click(frm, "btnDelTJ_Click");
                 Assert.DoesNotContain("今日阳线", File.ReadAllText(file));
-                Ui.Select(frm, "trvtj", "用户脚本", "改名类别");
+                AtEmptyCategory(frm, "改名类别");
                 Ui.Click(frm, "btnDelKind_Click");
                 Assert.False(File.Exists(file));
                 frm.Dispose();
@@ -68,7 +79,7 @@ namespace SelmeTra.Tests
             Ui.Run(() =>
             {
                 var frm = new frmSearchCondManage();
-                Ui.Click(frm, "frmSearchCondManage_Load");
+                frm.Show();
                 var openFD = Ui.Field<OpenFileDialog>(frm, "openFD");
                 string[][] kinds = { new[] { "用户条件", "我的条件", "收盘价站上均线", "cond" }, new[] { "用户条件组合", "我的组合", "阳线且站上均线", "conds" } };
                 foreach (string[] k in kinds)
@@ -82,6 +93,10 @@ namespace SelmeTra.Tests
                     Ui.OnFile(openFD, exported);
                     Ui.Click(frm, "btnOutTJ_Click");
                     Assert.Contains("<name>" + k[2] + "</name>", File.ReadAllText(exported));
+                    var doc = new XmlDocument();
+                    doc.Load(exported);
+                    doc.SelectSingleNode("//memo").InnerText = "量&价<齐升";
+                    doc.Save(exported);
 
                     Ui.Select(frm, "trvtj", k[0]);
                     Name("临时");
@@ -97,10 +112,17 @@ namespace SelmeTra.Tests
                     Ui.Click(frm, "btnInputTJ_Click");
                     Assert.Contains("<name>" + k[2] + "</name>", File.ReadAllText(file));
 
+                    // the memo with & and < exports and reads back unchanged
                     Ui.Select(frm, "trvtj", k[0], "新类", k[2]);
+                    Ui.OnFile(openFD, exported);
+                    Ui.Click(frm, "btnOutTJ_Click");
+                    doc.Load(exported);
+                    Assert.Equal("量&价<齐升", doc.SelectSingleNode("//memo").InnerText);
+                    Assert.Equal(k[2], doc.SelectSingleNode("//name").InnerText);
+
                     Ui.Click(frm, "btnDelTJ_Click");
                     Assert.DoesNotContain(k[2], File.ReadAllText(file));
-                    Ui.Select(frm, "trvtj", k[0], "新类");
+                    AtEmptyCategory(frm, "新类");
                     Ui.Click(frm, "btnDelKind_Click");
                     Assert.False(File.Exists(file));
                 }
