@@ -27,7 +27,6 @@ namespace SelmeTra
 		public System.Windows.Forms.ListView lsvStock;
 		private System.Windows.Forms.ColumnHeader colCode;
 		private System.Windows.Forms.ColumnHeader colName;
-		private System.Windows.Forms.ColumnHeader colMarket;
 
 		public frmIndex()
 		{
@@ -56,7 +55,6 @@ namespace SelmeTra
 			this.lsvStock = new System.Windows.Forms.ListView();
 			this.colCode = new System.Windows.Forms.ColumnHeader();
 			this.colName = new System.Windows.Forms.ColumnHeader();
-			this.colMarket = new System.Windows.Forms.ColumnHeader();
 			this.SuspendLayout();
 			// 
 			// mnuMain
@@ -165,8 +163,7 @@ namespace SelmeTra
 			// 
 			this.lsvStock.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
 																					   this.colCode,
-																					   this.colName,
-																					   this.colMarket});
+																					   this.colName});
 			this.lsvStock.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.lsvStock.FullRowSelect = true;
 			this.lsvStock.Name = "lsvStock";
@@ -182,11 +179,6 @@ namespace SelmeTra
 			// 
 			this.colName.Text = "名称";
 			this.colName.Width = 120;
-			// 
-			// colMarket
-			// 
-			this.colMarket.Text = "市场";
-			this.colMarket.Width = 80;
 			// 
 			// frmIndex
 			// 

@@ -147,7 +147,7 @@ namespace SelmeTra
             for (int i = 0; i < lsvSearch.Items.Count; i++)
                 pSel.Set((int)lsvSearch.Items[i].Tag, true);
 
-            Search.RunScript(gs_Script, this.txtjb.Text, this.lsvSearch, 3,pSel);
+            Search.RunScript(txtjb.ReadOnly ? gs_Script : this.txtjb.Text, this.txtjb.Text, this.lsvSearch, 3,pSel);
 
             this.txtNum.Text = this.lsvSearch.Items.Count.ToString();
             btnSaveResult.Enabled = this.lsvSearch.Items.Count > 0;
@@ -596,7 +596,7 @@ namespace SelmeTra
             this.tabPage1.BackColor = System.Drawing.Color.PapayaWhip;
             this.tabPage1.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.tabPage1.Controls.Add(this.panelAll);
-            this.tabPage1.Font = new System.Drawing.Font("宋体", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Millimeter, ((System.Byte)(134)));
+            this.tabPage1.Font = new System.Drawing.Font("宋体", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(134)));
             this.tabPage1.Location = new System.Drawing.Point(4, 21);
             this.tabPage1.Name = "tabPage1";
             this.tabPage1.Size = new System.Drawing.Size(578, 503);
@@ -968,7 +968,7 @@ namespace SelmeTra
             // 
             // frmSearch
             // 
-            this.AutoScaleBaseSize = new System.Drawing.Size(7, 17);
+            this.AutoScaleBaseSize = new System.Drawing.Size(6, 14);
             this.BackColor = System.Drawing.Color.PapayaWhip;
             this.ClientSize = new System.Drawing.Size(774, 528);
             this.Controls.Add(this.tabControl1);

@@ -77,12 +77,16 @@ namespace SelmeTra.Tests
         [Fact]
         public void SearchWithinResultsAndShowAHitsChart()
         {
-            string[] expected = Expected(b => UpDay(b) && ThreeUp(b));
+            // 连涨三日 edited to two rising days: the search runs the edited text
+            string[] expected = Expected(b => UpDay(b) && b[b.Length - 1][4] > b[b.Length - 2][4] && b[b.Length - 2][4] > b[b.Length - 3][4]);
+            Assert.NotEqual(Expected(b => UpDay(b) && ThreeUp(b)), expected);
             WithSearch(f =>
             {
                 var lsv = Ui.Field<ListView>(f, "lsvSearch");
                 Ui.Click(f, "btnStartSeach_Click");
                 Choose(f, "连涨三日");
+                var txtjb = Ui.Field<TextBox>(f, "txtjb");
+                txtjb.Text = txtjb.Text.Replace(" && close(-2) > close(-3)", "");
                 Ui.Click(f, "btnResultSearch_Click");
                 Assert.Equal(expected, Codes(lsv));
                 Assert.Equal(expected.Length.ToString(), Ui.Field<TextBox>(f, "txtNum").Text);
