@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Windows.Forms;
 using BrariTia.Picture;
 using Xunit;
 
@@ -30,7 +31,7 @@ namespace SelmeTra.Tests
                 var chart = new PicZhiBiao { Size = new Size(600, 480) };
                 Assert.True(chart.SetStock(Market.No("600002")));
                 PicCtrlZhiBiao[] panes = Panes(chart);
-                Assert.Equal(new[] { "直观信息", "成交量", "MACD" }, Array.ConvertAll(panes, p => ((System.Windows.Forms.Label)Ui.Field(p, "lblName")).Text));
+                Assert.Equal(new[] { "直观信息", "成交量", "MACD" }, Array.ConvertAll(panes, p => ((Label)Ui.Field(p, "lblName")).Text));
                 foreach (PicCtrlZhiBiao pane in panes)
                     Assert.True(Drawn(pane) > 20, pane.Name + " drew nothing");
 
@@ -42,21 +43,42 @@ namespace SelmeTra.Tests
         }
 
         [Fact]
-        public void ZoomChangesTheDaysShown()
+        public void AChangeOfStockRepaintsThePicturesOnTheScreen()
+        {
+            Ui.Run(() =>
+            {
+                var form = new Form { ClientSize = new Size(600, 480) };
+                var chart = new PicZhiBiao { Dock = DockStyle.Fill };
+                form.Controls.Add(chart);
+                form.Show();
+                Application.DoEvents();
+                PicCtrl pic = Panes(chart)[0].Pic;
+                int back = 0, coo = 0;
+                pic.picBack.Paint += (s, e) => back++;
+                Ui.Field<PictureBox>(pic, "picCoo").Paint += (s, e) => coo++;
+                chart.SetStock(Market.No("600002"));
+                Assert.True(back > 0 && coo > 0, "the chart and its scale stay as they were on the screen");
+                form.Dispose();
+            });
+        }
+
+        [Fact]
+        public void WheelAndKeysOnTheChartZoom()
         {
             Ui.Run(() =>
             {
                 var chart = new PicZhiBiao { Size = new Size(600, 480) };
                 chart.SetStock(Market.No("000003"));
-                PicCtrlZhiBiao pane = Panes(chart)[0];
+                // a click leaves the focus on the pane's PicCtrl, which gets the wheel and the keys
+                PicCtrl pic = Panes(chart)[0].Pic;
                 Assert.Equal(100, chart.ViewDays);
-                Ui.Call(chart, "Pic_ZoomIn", pane, EventArgs.Empty);
+                Ui.Call(pic, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 10, 10, 120));
                 Assert.Equal(66, chart.ViewDays);
                 Assert.Equal(66, Panes(chart)[2].ViewDays);
-                Ui.Call(chart, "Pic_ZoomOut", pane, EventArgs.Empty);
-                Ui.Call(chart, "Pic_ZoomOut", pane, EventArgs.Empty);
+                Ui.Call(pic, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 10, 10, -120));
+                Ui.Call(pic, "OnKeyDown", new KeyEventArgs(Keys.Down));
                 Assert.Equal(148, chart.ViewDays);
-                Ui.Call(chart, "Pic_ZoomReset", pane, EventArgs.Empty);
+                Ui.Call(pic, "OnKeyDown", new KeyEventArgs(Keys.Home));
                 Assert.Equal(100, chart.ViewDays);
                 Assert.Equal(chart.TotleDays - 80, chart.BeginNo);
                 chart.Dispose();

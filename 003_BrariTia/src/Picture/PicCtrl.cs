@@ -289,15 +289,17 @@ namespace BrariTia.Picture
     }
 
     /// <summary>
-    /// The mouse marker is hidden before clearing so it is not drawn into the new image. Refresh
-    /// pushes the drawn bitmaps to the screen.
+    /// The mouse marker is hidden before clearing so it is not drawn into the new image. The two
+    /// pictures are refreshed themselves to push the drawn bitmaps to the screen: Mono's Refresh
+    /// of this control repaints its panels but not the pictures inside them.
     /// </summary>
     public void ReshowPic()
     {
       Mouse.Visible = false;
       Clear();
       Run(FunNameOfDraw);
-      Refresh();
+      picBack.Refresh();
+      picCoo.Refresh();
 
     }
 

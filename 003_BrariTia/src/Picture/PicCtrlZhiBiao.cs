@@ -71,7 +71,10 @@ namespace BrariTia.Picture
 			this.Pic.PicMouseLeave += new System.EventHandler(this.Pic_PicMouseLeave);
 			this.Pic.CooWidthChanged += new System.EventHandler(this.Pic_CooWidthChanged);
 			this.Pic.picBack.MouseDown += new System.Windows.Forms.MouseEventHandler(this.picBack_MouseDown);
-			this.Pic.picBack.MouseWheel += new System.Windows.Forms.MouseEventHandler(this.picBack_MouseWheel);
+			// 点击图形后焦点在Pic上，滚轮与按键都由Pic接收
+			this.Pic.MouseWheel += new System.Windows.Forms.MouseEventHandler(this.Pic_MouseWheel);
+			this.Pic.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(this.Pic_PreviewKeyDown);
+			this.Pic.KeyDown += new System.Windows.Forms.KeyEventHandler(this.Pic_KeyDown);
 			this.Pic.picBack.DoubleClick += new System.EventHandler(this.picBack_DoubleClick);
 			// 
 			// PicCtrlZhiBiao
@@ -83,7 +86,6 @@ namespace BrariTia.Picture
 																		  this.lblName});
 			this.Name = "PicCtrlZhiBiao";
 			this.Size = new System.Drawing.Size(456, 132);
-			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.PicCtrlZhiBiao_KeyDown);
 			this.ResumeLayout(false);
 		}
 		#endregion
@@ -216,7 +218,7 @@ namespace BrariTia.Picture
 			this.Focus();
 		}
 
-		private void picBack_MouseWheel(object sender, MouseEventArgs e)
+		private void Pic_MouseWheel(object sender, MouseEventArgs e)
 		{
 			OnZoom(e.Delta > 0 ? ZoomIn : ZoomOut);
 		}
@@ -229,7 +231,7 @@ namespace BrariTia.Picture
 		/// <summary>
 		/// 上下键缩放，Home复原，左右键移动一屏的十分之一
 		/// </summary>
-		private void PicCtrlZhiBiao_KeyDown(object sender, KeyEventArgs e)
+		private void Pic_KeyDown(object sender, KeyEventArgs e)
 		{
 			switch(e.KeyCode)
 			{
@@ -251,9 +253,9 @@ namespace BrariTia.Picture
 			}
 		}
 
-		protected override bool IsInputKey(Keys keyData)
+		private void Pic_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
 		{
-			return true;
+			e.IsInputKey = true;
 		}
 
 		private void OnZoom(EventHandler Handler)
