@@ -42,6 +42,16 @@ namespace SelmeTra.Tests
 		+ "" "" + ToString(-(2 + 2)) + "" "" + ToString((int)w[0] - 2) + "" "" + ToString(d) + "" "" + t[0] + "" "" + s
 		+ "" "" + ToString((double)1 == 1.0) + "" "" + ToString(""ab"" < ""b"");
 }").Replace(",", "."));
+            // ++ and -- are postfix: the expression gives the value from before the step
+            Assert.Equal("0 1 5 4 7 1 8 0.1 1.1", RunScript(@"string main()
+{
+	int i = 0; int j = 5; int[] a = newint(2); double[] w = newdouble(1);
+	int y = i++; int z = j--;
+	a[0] = 7; a[1] = 8; w[0] = 0.1;
+	int k = 0; int b = a[k++]; double x = w[0]++;
+	return ToString(y) + "" "" + ToString(i) + "" "" + ToString(z) + "" "" + ToString(j) + "" "" + ToString(b) + "" "" + ToString(k)
+		+ "" "" + ToString(a[1]) + "" "" + ToString(x) + "" "" + ToString(w[0]);
+}").Replace(",", "."));
         }
 
         [Fact]

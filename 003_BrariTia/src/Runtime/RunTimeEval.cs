@@ -61,7 +61,8 @@ namespace BrariTia.Runtime
 		}
 
 		/// <summary>
-		/// 变量或数组元素加上Step，操作数类型由编译器保证为int或double
+		/// 变量或数组元素加上Step，操作数类型由编译器保证为int或double；
+		/// ++、--是后缀运算，表达式的值是步进前的值
 		/// </summary>
 		private static CVar MyStep(CExpNode ComputeTree,int Step)
 		{
@@ -74,7 +75,14 @@ namespace BrariTia.Runtime
 			V2.Type = V1.Type;
 			if(V1.Type == EVarType.Now && V1.ArrayVar != null)
 				V2.Type = V1.ArrayVar.Type == EArrayVarType.Int ? EVarType.Int : EVarType.Double;
-			return(MyEvalTo(V1,V2,1));
+			// 步进前的值：在V1的副本上加0，数组元素由此读入临时变量
+			CVar Zero = CVar.GetVarTempNull();
+			Zero.Type = V2.Type;
+			CVar Old = MyEvalTo(V1.Clone(),Zero,1);
+			if(Old == null || MyEvalTo(V1,V2,1) == null)
+				return(null);
+			Old.Temp = 1;
+			return(Old);
 		}
 
 		/// <summary>
