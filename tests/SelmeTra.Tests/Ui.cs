@@ -95,6 +95,22 @@ namespace SelmeTra.Tests
             Answers.Add(new KeyValuePair<string, Action<Form>>(typeof(T).Name, f => act((T)f)));
         }
 
+        /// <summary>
+        /// Queues an answer to the next shown form of type T that acts once ready holds. Until then
+        /// the answer returns and looks again on a later tick, so the form's own code, which may
+        /// have let this tick in, goes on.
+        /// </summary>
+        public static void On<T>(Func<T, bool> ready, Action<T> act) where T : Form
+        {
+            Action<Form> answer = null;
+            answer = f =>
+            {
+                if (ready((T)f)) act((T)f);
+                else Again[f] = answer;
+            };
+            Answers.Add(new KeyValuePair<string, Action<Form>>(typeof(T).Name, answer));
+        }
+
         /// <summary>Queues an answer to the next message box: its text is kept, then it closes with the given result.</summary>
         public static void OnMessage(DialogResult result = DialogResult.OK)
         {

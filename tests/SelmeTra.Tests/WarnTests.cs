@@ -98,9 +98,9 @@ namespace SelmeTra.Tests
             string[] up = Hits("6*", Up), over20 = Hits("0*,3*", Over20);
             Ui.Run(() =>
             {
-                Ui.On<frmWarnResult>(r =>
+                // The warnings run in the form's own timer tick, which lets the answer's ticks in.
+                Ui.On<frmWarnResult>(r => Ui.Field<TabControl>(r, "tabControl1").Enabled, r =>
                 {
-                    while (!Ui.Field<TabControl>(r, "tabControl1").Enabled) Application.DoEvents();
                     var trvtj = Ui.Field<TreeView>(r, "trvtj");
                     Assert.Equal("今日上涨(" + up.Length + ")", trvtj.Nodes[0].Text);
                     Assert.Equal(up, trvtj.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text.Split(' ')[0]).ToArray());
