@@ -117,7 +117,7 @@ namespace SelmeTra
             // only what was copied.
             Byte[] buf=new Byte[2048];
             
-            string temp="";
+            int start=0;
             //取得节下所有键名
             int bufLen=GetPrivateProfileString(Section,null,null,buf,2048,path);
             
@@ -126,14 +126,13 @@ namespace SelmeTra
             {
                 // GetPrivateProfileString with a null key returns every key name in the section,
                 // each ending in a zero byte, so a zero byte closes the current name. A name that
-                // is not followed by a zero inside bufLen is dropped.
+                // is not followed by a zero inside bufLen is dropped. The name's bytes are decoded
+                // together with Encoding.Default, as ReadString does, so a multi-byte name stays whole.
                 if(buf[i].ToString()=="0")
                 {
-                    AL.Add(temp);
-                    temp="";
+                    AL.Add(Encoding.Default.GetString(buf,start,i-start));
+                    start=i+1;
                 }
-                else
-                    temp+=(char)Convert.ToInt32(buf[i].ToString());
             }
 
             string[] MyKeys=new string[AL.Count];

@@ -183,9 +183,8 @@ namespace STData
             int i = -1;
             int start = 0;
             int end = iNumber - 1;
-            // With a single security, start equals end, the loop never runs, and the result is -1
-            // even if it matches.
-            while (start < end)
+            // With a single security, start equals end, and that one entry is compared.
+            while (start <= end)
             {
                 i = (start + end) / 2;
                 if (String.Compare(sCodeTable[aSortCode[i]].Code, sCode) > 0)
@@ -232,7 +231,7 @@ namespace STData
             int i = -1;
             int start = 0;
             int end = iNumber - 1;
-            while (start < end)
+            while (start <= end)
             {
                 i = (start + end) / 2;
                 if (String.Compare(sCodeTable[aSortName[i]].Name, sName) > 0)

@@ -1,3 +1,4 @@
+using System.IO;
 using STData;
 using Xunit;
 
@@ -61,6 +62,17 @@ namespace SelmeTra.Tests
             back.Set(col, true);
             Assert.Equal(12, back.SelectedNumber);
             Assert.Equal(col.GetNo(0), back.GetANo());
+        }
+
+        [Fact]
+        public void IniKeysWithChineseNamesReadBackWhole()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "selmetra-keys.ini");
+            File.Delete(file);
+            new IniFile(file).WriteString("拼音", "上证", "1");
+            new STData.Global.IniFile(file).WriteString("拼音", "A", "2");
+            Assert.Equal(new[] { "上证", "A" }, new IniFile(file).ReadKeys("拼音"));
+            Assert.Equal(new[] { "上证", "A" }, new STData.Global.IniFile(file).ReadKeys("拼音"));
         }
 
         [Fact]

@@ -43,20 +43,20 @@ namespace STData.Global
 			// bytes is truncated.
 			ArrayList KEYLIST = new ArrayList();			
 			
-			string KeyName="";
+			int KeyStart=0;
 			Byte[] Object = new Byte[2048];
 			int len = GetPrivateProfileString(Section,null,null,Object,2048,this.path);			
 				
 			// A name is added only when its terminating zero is reached, so a truncated final name
-			// is dropped.
+			// is dropped. Its bytes are decoded together with the ANSI code page, as ReadString
+			// does, so a multi-byte name stays whole.
 			for (int i = 0;i < len;i++)
 			{			
 				if (Object[i].ToString() == "0") 
 				{				
-					KEYLIST.Add(KeyName);
-					KeyName="";
+					KEYLIST.Add(System.Text.Encoding.Default.GetString(Object,KeyStart,i-KeyStart));
+					KeyStart=i+1;
 				}
-				else KeyName = KeyName + (char)Convert.ToInt32(Object[i].ToString());
 			}
             string[] Value = new string[KEYLIST.Count];
             for (int i = 0; i < KEYLIST.Count; i++)
