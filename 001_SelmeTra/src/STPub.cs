@@ -448,7 +448,7 @@ namespace SelmeTra
             if (s2[s2.Length - 1].ToString() != ",") s2 += ",";
             char b = ',';
             foreach (string s in s1.Split(b))
-                if (s.ToString() != "" && s2.IndexOf(s.ToString()) < 0)
+                if (s.ToString() != "" && ("," + s2).IndexOf("," + s.ToString() + ",") < 0)
                     s2 = s2 + s.ToString() + ",";
             return s2;
         }

@@ -130,6 +130,7 @@ namespace SelmeTra
         frmProgress fmProcess = new frmProgress(FunLib);
         fmProcess.ShowDialog();
         CVar tv = fmProcess.RVar;
+        fmProcess.Dispose();
         if (tv == null)
         {
           STPub.Alert("运行错误", "错误");
@@ -382,18 +383,18 @@ namespace SelmeTra
       string sPath = SearchPath() + "SearchArea.xml";
 
       System.Xml.XmlDocument Doc = new System.Xml.XmlDocument();
-      // The XML is built by string concatenation, so group names are inserted as raw text; LoadXml
-      // parses it before saving.
+      // The XML is built by string concatenation, so block and group names are escaped before
+      // LoadXml parses it.
       string sDoc = "<?xml version='1.0' encoding='utf-8' ?><root>";
       for (int i = 0; i < trv.Nodes.Count; i++)
       {
         // Top-level nodes become blocks entries and their children become block entries, matching
         // what ReadSearchArea reads back.
-        sDoc += "<blocks><name>" + trv.Nodes[i].Text + "</name>";
+        sDoc += "<blocks><name>" + System.Security.SecurityElement.Escape(trv.Nodes[i].Text) + "</name>";
         for (int k = 0; k < trv.Nodes[i].Nodes.Count; k++)
         {
           string sNode = STPub.RemoveBracket(trv.Nodes[i].Nodes[k].Text);
-          sDoc += "<block><name>" + sNode + "</name>";
+          sDoc += "<block><name>" + System.Security.SecurityElement.Escape(sNode) + "</name>";
           if (trv.Nodes[i].Nodes[k].Checked)
             sDoc += "<checked>yes</checked>";
           else

@@ -20,7 +20,7 @@ namespace SelmeTra
     public class Win32SDK
     {
         [DllImport("shell32.dll",EntryPoint="SHBrowseForFolder",CharSet=CharSet.Auto)]
-        public static extern IntPtr SHBrowseForFolder( BROWSEINFO bi );
+        public static extern IntPtr SHBrowseForFolder( ref BROWSEINFO bi );
         [DllImport("shell32.dll",EntryPoint="SHGetPathFromIDList",CharSet=CharSet.Auto)]
         public static extern Boolean SHGetPathFromIDList( IntPtr pidl, IntPtr pszPath );
         [DllImport("shell32.dll",EntryPoint="SHGetSpecialFolderLocation",CharSet=CharSet.Auto)]

@@ -57,6 +57,7 @@ namespace SelmeTra
 			{
 				string newName = frm.BlockName;
 				string newMemo = frm.BlockMemo;
+				frm.Dispose();
 				for (int i = 0; i < trv.SelectedNode.GetNodeCount(false); i++)
 				{
 					// Names are compared without regard to case among the children of the selected
@@ -86,6 +87,7 @@ namespace SelmeTra
 					trv.SelectedNode.Nodes.Add(newName);
 				}
 			}
+			else frm.Dispose();
 		}
 
 		private void btnAddStock_Click(object sender, EventArgs e)
@@ -97,6 +99,7 @@ namespace SelmeTra
 			frm.BlockName = trv.SelectedNode.Text;
 			frm.Text = "您所操作的板块为：" + trv.SelectedNode.Text;
 			frm.ShowDialog();
+			frm.Dispose();
 			string sPath = BlockFun.BlockPath() + trv.SelectedNode.Parent.Text + ".block";
 			
 			lsvStock.Items.Clear();
@@ -221,6 +224,7 @@ namespace SelmeTra
 				{
 					newName = frm.BlockName;
 					newMemo = frm.BlockMemo;
+					frm.Dispose();
 					// Names match without regard to case, and the node being edited is skipped.
 					// This lets a rename that only changes letter case pass.
 					for (int i = 0; i < trv.SelectedNode.Parent.GetNodeCount(false); i++)
@@ -271,6 +275,7 @@ namespace SelmeTra
 					trv.SelectedNode.Text = newName;
 					txtMemo.Text = "说明：" + newMemo;
 				}
+				else frm.Dispose();
 			}
 		}
 

@@ -208,8 +208,15 @@ namespace SelmeTra
 
 			txtPut.Focus();
 			// Any other key is typed into the text box, which refilters the list, and the caret
-			// goes to the end so typing keeps appending.
-			txtPut.Text=txtPut.Text+e.KeyChar;
+			// goes to the end so typing keeps appending. Backspace deletes the last character;
+			// other control keys add nothing.
+			if(e.KeyChar==8)
+			{
+				if(txtPut.Text.Length>0)
+					txtPut.Text=txtPut.Text.Substring(0,txtPut.Text.Length-1);
+			}
+			else if(!char.IsControl(e.KeyChar))
+				txtPut.Text=txtPut.Text+e.KeyChar;
 			if(txtPut.Text.Length>0)
 				txtPut.SelectionStart=txtPut.Text.Length;
 			txtPut.SelectionLength=0;

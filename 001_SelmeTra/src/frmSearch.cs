@@ -1016,7 +1016,7 @@ namespace SelmeTra
 		{
 			// Tag holds the int passed to picZB.SetStock. A click shows the chart on the second
 			// tab.
-			if(lsvSearch.SelectedItems[0]!=null)
+			if(lsvSearch.SelectedItems.Count>0)
 			{
 				tabControl1.SelectedIndex =1;
 				picZB.SetStock((int)lsvSearch.SelectedItems[0].Tag);

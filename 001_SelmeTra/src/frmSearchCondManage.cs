@@ -35,11 +35,13 @@ namespace SelmeTra {
         private void btnAddKind_Click(object sender, EventArgs e) {
             frmSearchManageKindEdit edit = new frmSearchManageKindEdit("", "新增类别");
             edit.ShowDialog();
+            edit.Dispose();
             if (edit.DialogResult == DialogResult.OK) {
                 for (int i = 0; i < this.trvtj.SelectedNode.Nodes.Count; i++) {
-                    // Uniqueness is checked against the tree, not the disk. Save below overwrites
-                    // any existing file with the same name.
-                    if (this.trvtj.SelectedNode.Nodes[i].Text == edit.gs_Name) {
+                    // Uniqueness is checked against the tree, not the disk, without regard to case
+                    // as file names are on Windows. Save below overwrites any existing file with
+                    // the same name.
+                    if (this.trvtj.SelectedNode.Nodes[i].Text.ToUpper() == edit.gs_Name.ToUpper()) {
                         STPub.Prompt("类别名称相同，请重新输入！", "新增类别");
                         return;
                     }
@@ -112,11 +114,12 @@ namespace SelmeTra {
         private void btnEditKind_Click(object sender, EventArgs e) {
             frmSearchManageKindEdit edit = new frmSearchManageKindEdit(this.trvtj.SelectedNode.Text, "编辑类别");
             edit.ShowDialog();
+            edit.Dispose();
             if (edit.DialogResult == DialogResult.OK) {
                 for (int i = 0; i < this.trvtj.SelectedNode.Parent.Nodes.Count; i++) {
                     // The node itself is skipped, so keeping the current name does not count as a
                     // clash.
-                    if ((this.trvtj.SelectedNode.Parent.Nodes[i] != this.trvtj.SelectedNode) && (this.trvtj.SelectedNode.Parent.Nodes[i].Text == edit.gs_Name)) {
+                    if ((this.trvtj.SelectedNode.Parent.Nodes[i] != this.trvtj.SelectedNode) && (this.trvtj.SelectedNode.Parent.Nodes[i].Text.ToUpper() == edit.gs_Name.ToUpper())) {
                         STPub.Prompt("类别名称相同，请重新输入！", "编辑类别");
                         return;
                     }
@@ -368,6 +371,7 @@ namespace SelmeTra {
             while (this.ExistsName(str2)) {
                 frmSearchManageKindEdit edit = new frmSearchManageKindEdit(str2, "条件名称重复");
                 edit.ShowDialog();
+                edit.Dispose();
                 if (edit.DialogResult == DialogResult.OK) {
                     str2 = edit.gs_Name;
                 }
@@ -448,6 +452,7 @@ namespace SelmeTra {
             while (this.ExistsName(str2)) {
                 frmSearchManageKindEdit edit = new frmSearchManageKindEdit(str2, "组合名称重复");
                 edit.ShowDialog();
+                edit.Dispose();
                 if (edit.DialogResult == DialogResult.OK) {
                     str2 = edit.gs_Name;
                 }

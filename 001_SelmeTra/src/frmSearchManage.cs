@@ -235,10 +235,10 @@ namespace SelmeTra
 			fm.ShowDialog();
 			if (fm.DialogResult==DialogResult.OK)
 			{
-				// Add is only enabled on the root, so these children are the categories. The name
-				// comparison is exact and case-sensitive.
+				// Add is only enabled on the root, so these children are the categories. Names are
+				// compared without regard to case, as file names are on Windows.
 				for (int i=0;i<trvtj.SelectedNode.Nodes.Count;i++)
-					if (trvtj.SelectedNode.Nodes[i].Text==fm.gs_Name)
+					if (trvtj.SelectedNode.Nodes[i].Text.ToUpper()==fm.gs_Name.ToUpper())
 					{
 					    STPub.Prompt("类别名称相同，请重新输入！","新增类别");
 						return;
@@ -270,7 +270,7 @@ namespace SelmeTra
 				TreeNodeCollection kinds=trvtj.SelectedNode.Parent!=null ? trvtj.SelectedNode.Parent.Nodes : trvtj.Nodes;
 				for (int i=0;i<kinds.Count;i++)
 					if (kinds[i]!=trvtj.SelectedNode)
-						if (kinds[i].Text==fm.gs_Name)
+						if (kinds[i].Text.ToUpper()==fm.gs_Name.ToUpper())
 					{
 					    STPub.Prompt("类别名称相同，请重新输入！","编辑");
 						return;

@@ -777,8 +777,8 @@ namespace SelmeTra
 			String sKind=xmldoc.SelectSingleNode("//root//gather").InnerText;
 			String sGroupName=xmldoc.SelectSingleNode("//root//block").InnerText;
 			
-			// If the saved sector's block file cannot be loaded, the default sector is used
-			// instead.
+			// If the saved sector's block file cannot be loaded, or no longer holds the saved
+			// group, the default sector is used instead.
 			try
 			{
 				xmldoc.Load(STPub.BlockPath()+sKind+".block");
@@ -792,7 +792,8 @@ namespace SelmeTra
 					
 					return;
 				}
-			
+				txtBlock.Text="上证Ａ股";
+				txtBlock.Tag="系统板块";
 			}
 			catch
 			{
@@ -908,8 +909,8 @@ namespace SelmeTra
 			// The element paths written here are the ones ReadConfig reads back. The whole file is
 			// replaced.
 			string s="<?xml version='1.0' encoding='utf-8' ?>"
-				+ "<root><gather>"+sKind+"</gather>"
-				+ "<block>"+sGroupName+"</block></root>";
+				+ "<root><gather>"+System.Security.SecurityElement.Escape(sKind)+"</gather>"
+				+ "<block>"+System.Security.SecurityElement.Escape(sGroupName)+"</block></root>";
 
 			xmldoc.LoadXml(s);
 			xmldoc.Save(cfgfile);
@@ -996,8 +997,9 @@ namespace SelmeTra
                         return -1*sSort;
                     
                 }         
-                // Only double columns are compared by value. For every other type, any two rows
-                // compare as equal.
+                // A string column compares its stored strings; any other type compares as equal.
+                if(_sColType=="string")
+                    return sSort*String.Compare(STPub.sStringData[_colNum-3][Convert.ToInt32(rx.Tag)],STPub.sStringData[_colNum-3][Convert.ToInt32(ry.Tag)]);
                 return 0;
             }
        }

@@ -249,6 +249,7 @@ namespace SelmeTra
 				// for it.
 				lsvWarn.Items[lsvWarn.Items.Count - 1].Selected = true;
 			}
+			ds.Dispose();
 		}
 
 		private void btnDel_Click(object sender, System.EventArgs e)
@@ -323,6 +324,8 @@ namespace SelmeTra
 			if (n_Count == 1) b_SigeWarn = true;		// 如果选中了多个预警条件，不读取选中预警条件的个股池条件
 			frmWarnAddStock ds = new frmWarnAddStock(b_SigeWarn,s_Warn);
 			ds.ShowDialog();
+			// The pools it gives are plain fields, read after it is released.
+			ds.Dispose();
 			if (ds.DialogResult != DialogResult.OK) return;
 			
 			string p_File = STPub.WarnPath() + "Config.warn";

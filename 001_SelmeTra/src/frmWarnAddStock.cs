@@ -57,9 +57,11 @@ namespace SelmeTra
         private void frmWarnAddStock_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
             // 27 is Escape. KeyPreview lets the form see it even while the textbox has focus, and
-            // setting DialogResult closes the modal dialog.
+            // setting DialogResult closes the modal dialog; the key is handled here, so the textbox
+            // does not open the keyboard popup for it.
             if (e.KeyChar == (char)27)
             {
+                e.Handled = true;
                 this.DialogResult = DialogResult.Cancel;
             }
         }
@@ -257,6 +259,7 @@ namespace SelmeTra
                     this.lsvStock.Items.Add(lvi);
                 }
             }
+            frmService2.Dispose();
 		}
         #region Windows Form Designer generated code
         /// <summary>

@@ -388,6 +388,7 @@ namespace SelmeTra
                         sErrText = sErrText + "位置：行 "+ BrariTia.Runtime.Run.Err.ErrRow.ToString()+ " ,列 " + BrariTia.Runtime.Run.Err.ErrCol.ToString();
                         frmSearchError frmError = new frmSearchError(sErrText,sNew);
                         frmError.ShowDialog();
+                        frmError.Dispose();
                         // A compile error ends the whole run. Alerts already processed keep their
                         // nodes and matches, and later alerts are not run.
                         return;
@@ -453,10 +454,10 @@ namespace SelmeTra
 
             trvCode.Nodes.Clear();
             
-            // WarnList is sized to the stock count only when it is empty. A non-empty array is
+            // WarnList is sized to the stock count only when it is shorter. A long enough array is
             // reused as is, and the loop below nulls every slot so matches from an earlier run do
             // not remain.
-            if (STPub.WarnList.Length==0)
+            if (STPub.WarnList.Length<STData.CodeTable.TotleNumber)
             {
                 STPub.WarnList=null;
                 STPub.WarnList = new ArrayList[STData.CodeTable.TotleNumber];

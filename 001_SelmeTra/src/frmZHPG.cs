@@ -216,7 +216,8 @@ namespace SelmeTra
 					for(int j=0;j<CodeTable.TotleNumber;j++)
 					{
 						if(bStop) return;
-						if(FunLib.Environment.ResultBlock.IsSelected(j))
+						// A stock without day lines has no prices to list.
+						if(FunLib.Environment.ResultBlock.IsSelected(j) && AllDayLine.DayLine(j)!=null)
 						{
 							if(bStop) return;
 							if(iCount%2==0)
@@ -256,9 +257,9 @@ namespace SelmeTra
 				#endregion
 			}
 			#region 预警结果的股票对照表
-			// The array is only reallocated when empty. Otherwise the existing one is reused and
-			// every slot is cleared below, so results from earlier runs never remain.
-			if(STPub.WarnList.Length==0)
+			// The array is only reallocated when shorter than the code table. Otherwise the existing
+			// one is reused and every slot is cleared below, so results from earlier runs never remain.
+			if(STPub.WarnList.Length<CodeTable.TotleNumber)
 			{
 				STPub.WarnList=null;
 				STPub.WarnList=new ArrayList[CodeTable.TotleNumber];

@@ -32,7 +32,7 @@ namespace SelmeTra.Tests
         public void ScriptCategoriesAndConditions()
         {
             string exported = Temp("selmetra-export.script");
-            foreach (string f in new[] { exported, Search.UserScriptPath() + "临时类别.script", Search.UserScriptPath() + "改名类别.script" })
+            foreach (string f in new[] { exported, Search.UserScriptPath() + "临时类别a.script", Search.UserScriptPath() + "临时类别A.script", Search.UserScriptPath() + "改名类别.script" })
                 File.Delete(f);
             Ui.Run(() =>
             {
@@ -41,13 +41,19 @@ namespace SelmeTra.Tests
                 var openFD = Ui.Field<OpenFileDialog>(frm, "openFD");
 
                 Ui.Select(frm, "trvtj", "用户脚本");
-                Name("临时类别");
+                Name("临时类别a");
                 Ui.Click(frm, "btnAddKind_Click");
-                Assert.True(File.Exists(Search.UserScriptPath() + "临时类别.script"));
-                Ui.Select(frm, "trvtj", "用户脚本", "临时类别");
+                Assert.True(File.Exists(Search.UserScriptPath() + "临时类别a.script"));
+                // a name that differs only in case is the same category
+                Ui.Select(frm, "trvtj", "用户脚本");
+                Name("临时类别A");
+                Ui.Click(frm, "btnAddKind_Click");
+                Assert.Contains("类别名称相同，请重新输入！", Ui.Messages);
+                Assert.False(File.Exists(Search.UserScriptPath() + "临时类别A.script"));
+                Ui.Select(frm, "trvtj", "用户脚本", "临时类别a");
                 Name("改名类别");
                 Ui.Click(frm, "btnEditKind_Click");
-                Assert.False(File.Exists(Search.UserScriptPath() + "临时类别.script"));
+                Assert.False(File.Exists(Search.UserScriptPath() + "临时类别a.script"));
 
                 // import a system script file into the category, export it, delete it
                 Ui.Select(frm, "trvtj", "用户脚本", "改名类别");
@@ -86,7 +92,7 @@ namespace SelmeTra.Tests
                 {
                     string folder = k[3] == "cond" ? Search.UserCondPath() : Search.UserCondsPath();
                     string exported = Temp("selmetra-export." + k[3]);
-                    foreach (string f in new[] { exported, folder + "临时." + k[3], folder + "新类." + k[3] })
+                    foreach (string f in new[] { exported, folder + "临时a." + k[3], folder + "临时A." + k[3], folder + "新类." + k[3] })
                         File.Delete(f);
 
                     Ui.Select(frm, "trvtj", k[0], k[1], k[2]);
@@ -99,9 +105,14 @@ namespace SelmeTra.Tests
                     doc.Save(exported);
 
                     Ui.Select(frm, "trvtj", k[0]);
-                    Name("临时");
+                    Name("临时a");
                     Ui.Click(frm, "btnAddKind_Click");
-                    Ui.Select(frm, "trvtj", k[0], "临时");
+                    Ui.Select(frm, "trvtj", k[0]);
+                    Name("临时A");
+                    Ui.Click(frm, "btnAddKind_Click");
+                    Assert.Contains("类别名称相同，请重新输入！", Ui.Messages);
+                    Assert.False(File.Exists(folder + "临时A." + k[3]));
+                    Ui.Select(frm, "trvtj", k[0], "临时a");
                     Name("新类");
                     Ui.Click(frm, "btnEditKind_Click");
                     string file = folder + "新类." + k[3];
@@ -126,6 +137,8 @@ namespace SelmeTra.Tests
                     Ui.Click(frm, "btnDelKind_Click");
                     Assert.False(File.Exists(file));
                 }
+                Ui.Field<Button>(frm, "btnClose").PerformClick();
+                Assert.Equal(DialogResult.Cancel, frm.DialogResult);
                 frm.Dispose();
             });
         }

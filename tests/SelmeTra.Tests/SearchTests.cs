@@ -182,20 +182,25 @@ namespace SelmeTra.Tests
             string[] expected = Expected(UpDay).Where(c => c.StartsWith("3")).ToArray();
             WithSearch(f =>
             {
+                // an empty group whose name has an XML special character
+                BlockFun.AddBlock("自选股", "量&价", "");
                 Ui.On<frmSearchSet>(s =>
                 {
                     foreach (TreeNode g in Ui.Field<TreeView>(s, "trv").Nodes)
                         foreach (TreeNode b in g.Nodes)
-                            b.Checked = b.Text == "创业板";
+                            b.Checked = b.Text == "创业板" || b.Text == "量&价";
                     Ui.Click(s, "btnEnter_Click");
                 });
                 Ui.Click(f, "btnSearchSet_Click");
                 string area = System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(Area), @">\s+<", "><");
                 Assert.Contains("<name>创业板</name><checked>yes</checked>", area);
                 Assert.Contains("<name>上证Ａ股</name><checked>no</checked>", area);
+                Assert.Contains("<name>量&amp;价</name><checked>yes</checked>", area);
                 Ui.Click(f, "btnStartSeach_Click");
                 Assert.Equal(expected, Codes(Ui.Field<ListView>(f, "lsvSearch")));
-            }, Area);
+                Ui.Field<Button>(f, "btnClose").PerformClick();
+                Assert.Equal(DialogResult.Cancel, f.DialogResult);
+            }, Area, MyBlock);
         }
 
         [Fact]

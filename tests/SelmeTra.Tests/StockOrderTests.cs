@@ -114,15 +114,26 @@ namespace SelmeTra.Tests
         [Fact]
         public void TheChosenGroupIsKeptInConfigList()
         {
-            WithOrder((f, lsv) =>
+            // a kept group that no longer exists gives way to the default
+            string saved = File.ReadAllText(Config);
+            File.WriteAllText(Config, saved.Replace("上证Ａ股", "已删除的组"));
+            try
             {
-                Ui.On<frmSelBlock>(s => { Ui.Select(s, "trv", "自选股", "我的关注"); Ui.Click(s, "btnOK_Click"); });
-                Ui.Click(f, "btnSelBlock_Click");
-                f.Close();
-                string config = File.ReadAllText(Config);
-                Assert.Contains("<gather>自选股</gather>", config);
-                Assert.Contains("<block>我的关注</block>", config);
-            });
+                WithOrder((f, lsv) =>
+                {
+                    Assert.Equal("上证Ａ股", Ui.Field<TextBox>(f, "txtBlock").Text);
+                    Ui.On<frmSelBlock>(s => { Ui.Select(s, "trv", "自选股", "我的关注"); Ui.Click(s, "btnOK_Click"); });
+                    Ui.Click(f, "btnSelBlock_Click");
+                    f.Close();
+                    string config = File.ReadAllText(Config);
+                    Assert.Contains("<gather>自选股</gather>", config);
+                    Assert.Contains("<block>我的关注</block>", config);
+                });
+            }
+            finally
+            {
+                File.WriteAllText(Config, saved);
+            }
         }
     }
 }

@@ -50,6 +50,8 @@ namespace SelmeTra.Tests
                 Ui.Click(f, "btnDel_Click");
                 Assert.DoesNotContain("新预警", File.ReadAllText(Config));
                 Assert.Equal(3, lsv.Items.Count);
+                Ui.Field<Button>(f, "btnClose").PerformClick();
+                Assert.Equal(DialogResult.Cancel, f.DialogResult);
             });
         }
 
@@ -64,7 +66,16 @@ namespace SelmeTra.Tests
                 Ui.On<frmWarnAddStock>(a =>
                 {
                     // 智能键盘: type the pinyin initials of 智能软件
-                    Ui.On<frmKeyboard>(k => { Ui.Field<TextBox>(k, "txtPut").Text = "ZNRJ"; Ui.Click(k, "lsbStock_DoubleClick"); });
+                    Ui.On<frmKeyboard>(k =>
+                    {
+                        // in the list, Backspace deletes the last letter and Escape adds none
+                        var txtPut = Ui.Field<TextBox>(k, "txtPut");
+                        txtPut.Text = "ZNRJX";
+                        Ui.Call(k, "lsbStock_KeyPress", k, new KeyPressEventArgs('\b'));
+                        Ui.Call(k, "lsbStock_KeyPress", k, new KeyPressEventArgs((char)27));
+                        Assert.Equal("ZNRJ", txtPut.Text);
+                        Ui.Click(k, "lsbStock_DoubleClick");
+                    });
                     Ui.Call(a, "txtStock_KeyPress", a, new KeyPressEventArgs('Z'));
                     // a whole group
                     Ui.On<frmSelBlock>(s => { Ui.Select(s, "trv", "系统板块", "创业板"); Ui.Click(s, "btnOK_Click"); });
@@ -74,6 +85,10 @@ namespace SelmeTra.Tests
                 Ui.Click(f, "btnEdit_Click");
                 Assert.Contains("300002", Stocks(f));
                 Assert.Contains("300004", Stocks(f));
+                Assert.Equal(10, Stocks(f).Length);
+                // 取消 closes the dialog and adds nothing
+                Ui.On<frmWarnAddStock>(a => { Ui.Field<Button>(a, "btnClose").PerformClick(); Assert.Equal(DialogResult.Cancel, a.DialogResult); });
+                Ui.Click(f, "btnEdit_Click");
                 Assert.Equal(10, Stocks(f).Length);
 
                 var lsv = Ui.Field<ListView>(f, "lsvStock");
@@ -128,7 +143,20 @@ namespace SelmeTra.Tests
             string[] over20 = Hits("0*,3*", Over20);
             string web = STPub.WarnWebPath();
             File.Delete(web + "left.htm");
-            Ui.Run(() => new frmZHPG().ShowDialog());
+            // a warning that picks a stock without day lines lists only the one with them
+            string saved = File.ReadAllText(Config);
+            File.WriteAllText(Config, saved.Replace("</root>", "<warn><name>全部</name><memo /><script>int __IsSearched(){ return 1; }</script><SH /><SZ>300003,300004,</SZ></warn></root>"));
+            try
+            {
+                Ui.Run(() => new frmZHPG().ShowDialog());
+            }
+            finally
+            {
+                File.WriteAllText(Config, saved);
+            }
+            string all = File.ReadAllText(web + "zhpg\\4.htm");
+            Assert.Contains("1 只个股", all);
+            Assert.Contains(">" + CodeTable.GetNameOfCode("300003") + "<", all);
             string page = File.ReadAllText(web + "zhpg\\2.htm");
             Assert.Contains("收盘价高于20元", page);
             Assert.Contains(over20.Length + " 只个股", page);
