@@ -34,6 +34,11 @@ namespace SelmeTra.Tests
                 Assert.Equal(new[] { "直观信息", "成交量", "MACD" }, Array.ConvertAll(panes, p => ((Label)Ui.Field(p, "lblName")).Text));
                 foreach (PicCtrlZhiBiao pane in panes)
                     Assert.True(Drawn(pane) > 20, pane.Name + " drew nothing");
+                // the log price scale reads a row back as the price drawn on it
+                CPicCoo coo = panes[0].Pic.Coo;
+                Assert.Equal(ECooType.Log, coo.CooType);
+                double price = coo.Top * 0.9 + coo.Bottom * 0.1;
+                Assert.InRange(coo.GetCooY(coo.GetPointY(price)), price * 0.99, price * 1.01);
 
                 Assert.False(chart.SetStock(Market.No("300004")));
                 foreach (PicCtrlZhiBiao pane in panes)

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Windows.Forms;
 using BrariTia.Runtime;
 using BrariTia.Windows;
@@ -127,6 +128,11 @@ int Fact(int n)
             Assert.True(Run.Err.IsErr());
             Assert.Equal(4, Run.Err.ErrRow);
             Assert.NotNull(Run.Err.ErrMsg);
+            // a computed value is no assignment target
+            Assert.Null(Run.CompileFile("int main()\r\n{\r\n\tint a = 1; int b = 2;\r\n\t(a + b) = 3;\r\n\treturn a;\r\n}"));
+            Assert.Equal(4, Run.Err.ErrRow);
+            Assert.Null(Run.CompileFile("int main(){ int a = 1; int b = 2; (a + b)++; return a; }"));
+            Assert.True(Run.Err.IsErr());
         }
 
         [Fact]
@@ -149,6 +155,29 @@ int Fact(int n)
             Assert.Equal("0 " + no + " " + no, RunScript("string main(){ return ToString(DayLine_IsReaded(-1 + 0)) + \" \" + ToString(Stock_GetNo(\"万和\" + \"电器\")) + \" \" + ToString(Stock_GetNo(\"0\", \"00000\" + \"2\")); }"));
             // || gives 1, not its left operand
             Assert.Equal("1", RunScript("string main(){ return ToString((2+3)||0); }"));
+            // GP_Forecast tells a small rise at a middle level (1102) from a sharp one (1202)
+            CFunLib lib = Run.CompileFile("int main(){ SetCurrentStock(" + Market.No("600004") + "); return GP_Forecast(212); }");
+            lib.Environment = new CEnvironment();
+            Assert.Equal("1102", Run.RunFileFun(lib).ToString());
+        }
+
+        [Fact]
+        public void MissingOrOutOfRangeArgumentsGiveNoValue()
+        {
+            // close() has no value outside a stock, so (int)close() is an int without one
+            Assert.Equal("0 1 1 1 1 1", RunScript(@"string main()
+{
+	int[] v = newint(3);
+	double[] d = newdouble(3);
+	int[] b;
+	int f = fopenRead(""" + Path.Combine(Market.Folder, "codes.dat") + @""");
+	v[(int)close()] ^= 2;
+	ArrayLet(d, -1, 2, 1.0);
+	int n = fread(f, b, 4);
+	fclose(f);
+	return ToString(v[0]) + "" "" + ToString(IsNull(Substring(""abc"", (int)close(), 1))) + "" "" + ToString(IsNull(ArraySum(d, -1, 2)))
+		+ "" "" + ToString(IsNull(ArrayMax(d, -1, 2))) + "" "" + ToString(IsNull(ArrayMin(d, -1, 2))) + "" "" + ToString(IsNull(n));
+}"));
         }
 
         [Fact]

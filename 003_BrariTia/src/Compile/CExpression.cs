@@ -128,20 +128,19 @@ namespace BrariTia.Compile
                     {
                         if (--ParenthesisCount < 0)
                             return MakeErr(BrariTia.ErrMsg.ExpErrMsg.MORE_RIGHT_PARENTHESIS, TokenTmp);
-                        else if (TokenTmp.TokenString == "[")
-                        {
-                            SquareParenthesisCount++;
-                        }
-                        else if (TokenTmp.TokenString == "]")
-                        {
-                            if (--SquareParenthesisCount < 0)
-                                return MakeErr(BrariTia.ErrMsg.ExpErrMsg.MORE_RIGHT_SQUAREPARENTHESIS, TokenTmp);
-
-                            // 省略括号，只是在函数体内，此时应该表达式如 Fun[a,b]; 语法分析时再次做处理
-                            else if (TokenTmp.TokenString == "," && ParenthesisCount <= 0)
-                                return MakeErr(BrariTia.ErrMsg.ExpErrMsg.ILLEGAL_COMMA, TokenTmp);
-                        }
                     }
+                    else if (TokenTmp.TokenString == "[")
+                    {
+                        SquareParenthesisCount++;
+                    }
+                    else if (TokenTmp.TokenString == "]")
+                    {
+                        if (--SquareParenthesisCount < 0)
+                            return MakeErr(BrariTia.ErrMsg.ExpErrMsg.MORE_RIGHT_SQUAREPARENTHESIS, TokenTmp);
+                    }
+                    // 省略括号，只是在函数体内，此时应该表达式如 Fun[a,b]; 语法分析时再次做处理
+                    else if (TokenTmp.TokenString == "," && ParenthesisCount <= 0)
+                        return MakeErr(BrariTia.ErrMsg.ExpErrMsg.ILLEGAL_COMMA, TokenTmp);
                 }
 
 
@@ -195,8 +194,9 @@ namespace BrariTia.Compile
 
 
             // 此段最后看BeginToken是否为null，若为null则表达式无内容，或两括号间为空
+            // With no token there is no position to report.
             if (BeginToken == null)
-                return MakeErr(BrariTia.ErrMsg.ExpErrMsg.WANT_EXP, BeginToken);
+                return Err.MakeErr(BrariTia.ErrMsg.ExpErrMsg.WANT_EXP);
             else
                 return true;
         }
@@ -1687,14 +1687,14 @@ namespace BrariTia.Compile
         }
 
         /// <summary>
-        /// An assignment target must be a single variable or a Sign node. Array access counts here
-        /// because its node comes from the "[]" operator.
+        /// An assignment target must be a single variable or an array element, the Sign node of the
+        /// "[]" operator; the result of any other operator is not.
         /// </summary>
         private bool TypeIsVar(CExpNode TreeNode)
         {
             if (TreeNode.Type == EExpNodeType.Var)	// 单一变量
                 return true;
-            else if (TreeNode.Type == EExpNodeType.Sign && TreeNode.Text != "[]")	// 数组变量
+            else if (TreeNode.Type == EExpNodeType.Sign && Operator.Op[TreeNode.RunNo].String == "[]")	// 数组变量
                 return true;
             return false;
         }

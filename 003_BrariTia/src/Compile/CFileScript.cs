@@ -1419,10 +1419,11 @@ namespace BrariTia.Compile
 								MakeErr(SyntaxErrMsg.WHILE_NO_IF, Token);
 								return null;
 							}
-							Token = FindBraketBlock(Token.Next);
+							CToken Bracket = Token.Next;
+							Token = FindBraketBlock(Bracket);
 							if (Token == null)
 							{
-								MakeErr(SyntaxErrMsg.MORE_BRACKET, Token);
+								MakeErr(SyntaxErrMsg.MORE_BRACKET, Bracket);
 								return null;
 							}
 							return FindBlockEnd(Token.Next);
@@ -1454,10 +1455,11 @@ namespace BrariTia.Compile
 										MakeErr(SyntaxErrMsg.WHILE_NO_IF, Token);
 										return null;
 									}
-									Token = FindBraketBlock(Token);
+									CToken Bracket = Token;
+									Token = FindBraketBlock(Bracket);
 									if (Token == null)
 									{
-										MakeErr(SyntaxErrMsg.MORE_BRACKET, Token);
+										MakeErr(SyntaxErrMsg.MORE_BRACKET, Bracket);
 										return null;
 									}
 
@@ -1489,10 +1491,11 @@ namespace BrariTia.Compile
 								MakeErr(SyntaxErrMsg.FOR_ERR, Token);
 								return null;
 							}
-							Token = FindBraketBlock(Token.Next);
+							CToken Bracket = Token.Next;
+							Token = FindBraketBlock(Bracket);
 							if (Token == null)
 							{
-								MakeErr(SyntaxErrMsg.MORE_BRACKET, Token);
+								MakeErr(SyntaxErrMsg.MORE_BRACKET, Bracket);
 								return null;
 							}
 							return FindBlockEnd(Token.Next);

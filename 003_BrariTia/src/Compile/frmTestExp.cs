@@ -204,8 +204,11 @@ namespace BrariTia.Compile
 			int i;
 			try
 			{
-				// Input is in units of 10,000 runs; the default 10 gives 100,000 evaluations.
-				count=Convert.ToInt32(txtNumber.Text)*10000;
+				// Input is in units of 10,000 runs; the default 10 gives 100,000 evaluations. A count
+				// that overflows, or is not positive, is a format error.
+				count=checked(Convert.ToInt32(txtNumber.Text)*10000);
+				if(count<=0)
+					throw new FormatException();
 			}
 			catch
 			{
@@ -225,15 +228,12 @@ namespace BrariTia.Compile
 				MessageBox.Show("表达式有误！等编译通过再测试速度。");
 				return;
 			}
-			DateTime t1,t2;
-			TimeSpan t;
+			// A Stopwatch measures runs shorter than the clock's tick.
+			System.Diagnostics.Stopwatch t=System.Diagnostics.Stopwatch.StartNew();
 			//运行测试
-			t1=DateTime.Now;
 			for(i=0;i<count;i++)
 				RunTime.ComputeValue(Exp.GetExpTree());
-			t2=DateTime.Now;
-			t=t2-t1;
-			double speed=t.TotalSeconds;
+			double speed=t.Elapsed.TotalSeconds;
 			// Rate is shown in units of 10,000 per second: 100,000 runs in 0.5 s shows 20.
 			txtToken.AppendText("\r\n"+(count/speed/10000.0)+"万次/秒"); 
 			return;

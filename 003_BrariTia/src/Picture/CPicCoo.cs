@@ -239,7 +239,8 @@ namespace BrariTia.Picture
             switch (m_CooType)
             {
                 case ECooType.Log :
-                    return Math.Exp(((PointY * Math.Log(Top) + (m_iBmpHight - PointY) * Math.Log(Bottom)) / m_iBmpHight));
+                    // The inverse of GetPointY: row 0 is Top and row Hight is Bottom.
+                    return Math.Exp(((PointY * Math.Log(Bottom) + (m_iBmpHight - PointY) * Math.Log(Top)) / m_iBmpHight));
                 case ECooType.BottomFixed :
                     return ((Bottom - Top)*PointY/m_iBmpHight + Top);
                 case ECooType.Range :

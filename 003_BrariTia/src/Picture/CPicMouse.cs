@@ -41,6 +41,18 @@ namespace BrariTia.Picture
             m_graBar = Graphics.FromImage(m_Bar);
         }
 
+        /// <summary>
+        /// Releases the screen and strip Graphics, the strip and the pen of a cursor that is
+        /// replaced.
+        /// </summary>
+        public void Dispose()
+        {
+            m_graBack.Dispose();
+            m_graBar.Dispose();
+            m_Bar.Dispose();
+            m_Pen.Dispose();
+        }
+
         //对外部接口
         public int DayNo
         {

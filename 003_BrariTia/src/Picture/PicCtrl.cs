@@ -196,23 +196,31 @@ namespace BrariTia.Picture
     }
 
     /// <summary>
-    /// Called on every panel resize. New bitmaps and Graphics objects replace the old ones, and Coo
-    /// is resized in place, so anything holding Coo keeps a valid reference while m_graBack
-    /// changes. Mouse is rebuilt against the new bitmap.
+    /// Called on every panel resize. New bitmaps and Graphics objects replace the old ones, which
+    /// are released, and Coo is resized in place, so anything holding Coo keeps a valid reference
+    /// while m_graBack changes. Mouse is rebuilt against the new bitmap.
     /// </summary>
     private void ReCreatePicImage()
     {
       Bitmap bitBack,bitMouse,bitCoo;
+      Image oldBack=picBack.Image,oldCoo=picCoo.Image;
+      m_graBack.Dispose();
+      m_graCoo.Dispose();
+      Mouse.Dispose();
 
-      bitBack = new Bitmap(picBack.Width,picBack.Height,picBack.CreateGraphics());
+      using (Graphics g=picBack.CreateGraphics())
+        bitBack = new Bitmap(picBack.Width,picBack.Height,g);
       m_graBack = Graphics.FromImage(bitBack);
       picBack.Image = bitBack;
+      oldBack.Dispose();
       
       bitMouse = new Bitmap(1,picBack.Height);
 
-      bitCoo = new Bitmap(picCoo.Width,picCoo.Height,picCoo.CreateGraphics());
+      using (Graphics g=picCoo.CreateGraphics())
+        bitCoo = new Bitmap(picCoo.Width,picCoo.Height,g);
       m_graCoo = Graphics.FromImage(bitCoo);
       picCoo.Image = bitCoo;
+      oldCoo.Dispose();
 
       Coo.Resize(m_graBack,m_graCoo,bitBack.Height,bitBack.Width);
 
@@ -228,9 +236,8 @@ namespace BrariTia.Picture
       iHeight = this.Height;
 
       if (iWidth < MIN_WIDTH) iWidth =MIN_WIDTH;
-      // A height below the minimum falls back to the back panel's current height instead of
-      // MIN_HEIGHT, so the control keeps its last usable height.
-      if (iHeight < MIN_HEIGHT) iHeight = pnlBack.Height;
+      // A height below the minimum is raised to MIN_HEIGHT.
+      if (iHeight < MIN_HEIGHT) iHeight = MIN_HEIGHT;
 
       this.Size = new Size(iWidth,iHeight);
     }

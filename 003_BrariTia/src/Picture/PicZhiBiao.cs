@@ -371,10 +371,12 @@ namespace BrariTia.Picture
 			// so a splitter drag that also raises SizeChanged keeps the user's split.
 			if(this.Height!=m_Height)				// 我发现Vs2003在drag时SizeChanged会抢在DosplitterMoved前出来
 			{
-				pnlPic1.Height = (int)(this.Height*m_PicHeightPercent[0]);
-				pnlPic3.Height = (int)(this.Height*m_PicHeightPercent[2]);
+				// The shares are of the height left beside the two splitters.
+				int iHeight = this.Height - splitter1.Height - splitter2.Height;
+				pnlPic1.Height = (int)(iHeight*m_PicHeightPercent[0]);
+				pnlPic3.Height = (int)(iHeight*m_PicHeightPercent[2]);
 				// Pic2 sits between the splitters, so its height is set after Pic1 and Pic3.
-				pnlPic2.Height = (int)(this.Height*m_PicHeightPercent[1]);
+				pnlPic2.Height = (int)(iHeight*m_PicHeightPercent[1]);
 				m_Height = this.Height;
 			}
 			ResizePic(true,true,true);

@@ -241,9 +241,9 @@ namespace BrariTia.Runtime
 			CFunLib newFunLib = new CFunLib();
 			newFunLib.Environment = this.Environment;
 			newFunLib.Type = this.Type;
-			// The copy shares the same function array, so later additions to either library can
-			// write into an array the other still uses.
-			newFunLib.Fun = this.Fun;
+			// The copy gets its own function array, so a later addition to either library does not
+			// write into the other's; the functions themselves are shared.
+			newFunLib.Fun = this.Fun == null ? null : (CFunCode[])this.Fun.Clone();
 			newFunLib.FunNumber = this.FunNumber;
 			newFunLib.MAX_NUMBER = this.MAX_NUMBER;
 			return newFunLib;

@@ -167,7 +167,7 @@ namespace BrariTia.Runtime
 					else if(mn<mt)
 						return 1002;
 					else
-						return 1202;
+						return 1102;
 				}
 			}
 			return -1;

@@ -58,9 +58,11 @@ namespace BrariTia.Runtime
 		/// <returns></returns>
 		static bool Init()
 		{
+			// A failed system function library ends the start-up with its message, in an error
+			// object of Run's own, so a later compile does not clear it.
 			if(SystemFunLib.FunLib==null)
 			{
-				Err = BrariTia.ScriptRun.SystemFunLib.Err;
+				return Run.MakeErr(BrariTia.ScriptRun.SystemFunLib.Err.ErrMsg);
 			}
 			string ScriptText;
 			//1.初始化代码表

@@ -1349,6 +1349,8 @@ namespace BrariTia.Runtime
 			if(V1.Type == EVarType.Now)
 			{
 				CArrayVar VT = V1.ArrayVar;
+				if(VT == null)
+					return(null);
 				switch(VT.Type)
 				{
 					case EArrayVarType.Int:
@@ -1382,6 +1384,8 @@ namespace BrariTia.Runtime
 		{
 			CVar V1 = Compute(ComputeTree.Son);
 			CVar V2 = ComputeValue(ComputeTree.Son.Next);
+			if(V1 == null)
+				return(null);
 			if(V2 == null || V2.Type == EVarType.Null)
 			{
 				if(V1.Temp == 0)
@@ -1794,8 +1798,8 @@ namespace BrariTia.Runtime
 			if(DArray == null)
 				return(null);
 			Length = DArray.Length;
-			// A start at or past the end gives null. A negative start is not rejected here.
-			if(V2.IntValue >= Length)
+			// A start at or past the end, or before the start, gives null.
+			if(V2.IntValue >= Length || V2.IntValue < 0)
 				return(null);
 			Return = 0.0;
 			for(Count = 0;Count < V3.IntValue && V2.IntValue + Count < Length;Count ++)
@@ -1838,7 +1842,7 @@ namespace BrariTia.Runtime
 			if(DArray == null)
 				return(null);
 			Length = DArray.Length;
-			if(V2.IntValue >= Length)
+			if(V2.IntValue >= Length || V2.IntValue < 0)
 				return(null);
 			Return = ArrayNull;
 			for(Count = 0;Count < V3.IntValue && V2.IntValue + Count < Length;Count ++)
@@ -1882,7 +1886,7 @@ namespace BrariTia.Runtime
 			if(DArray == null)
 				return(null);
 			Length = DArray.Length;
-			if(V2.IntValue >= Length)
+			if(V2.IntValue >= Length || V2.IntValue < 0)
 				return(null);
 			Return = ArrayNull;
 			for(Count = 0;Count < V3.IntValue && V2.IntValue + Count < Length;Count ++)
@@ -1926,7 +1930,7 @@ namespace BrariTia.Runtime
 			if(DArray == null)
 				return(null);
 			Length = DArray.Length;
-			if(V2.IntValue >= Length)
+			if(V2.IntValue >= Length || V2.IntValue < 0)
 				return(null);
 			if(V4 != null && V4.Type == EVarType.Double)
 				fValue = V4.DoubleValue;
@@ -1961,7 +1965,7 @@ namespace BrariTia.Runtime
 			if(IArray == null)
 				return(null);
 			Length = IArray.Length;
-			if(V2.IntValue >= Length)
+			if(V2.IntValue >= Length || V2.IntValue < 0)
 				return(null);
 			if(V4 != null && V4.Type == EVarType.Int)
 				IValue = V4.IntValue;
@@ -2099,6 +2103,8 @@ namespace BrariTia.Runtime
 			V1 = ComputeValue(ComputeTree.Son);
 			V2 = ComputeValue(ComputeTree.Son.Next);
 			V3 = ComputeValue(ComputeTree.Son.Next.Next);
+			if(V1 == null || V2 == null || V3 == null)
+				return(null);
 			if(V2.Temp == 1)
 				V = V2;
 			else if(V3.Temp == 1)
@@ -2342,7 +2348,7 @@ namespace BrariTia.Runtime
 			System.IO.FileStream	fs = BrariTia.ScriptRun.FileStack.GetFileStream(V1.IntValue);
 			if(fs == null)
 				return(null);
-			if(V2.ArrayVar == null)
+			if(V2.ArrayVar == null || V2.ArrayVar.IntArray == null)
 				return(null);
 			int	Length;
 			Length = V2.ArrayVar.IntArray.Length;
@@ -2864,7 +2870,7 @@ namespace BrariTia.Runtime
 		{
 			CVar			V1,V2,V;
 			if(CurrentFunLib == null || CurrentFunLib.Environment == null)
-				return(ComputeValue(ComputeTree.Son));
+				return(ComputeValue(ComputeTree.Son.Next.Next));
 			V1 = ComputeValue(ComputeTree.Son);
 			V2 = ComputeValue(ComputeTree.Son.Next);
 			if(V1 == null || V1.Type != EVarType.Int ||
@@ -3899,6 +3905,7 @@ namespace BrariTia.Runtime
 			iA = BrariTia.Global.Pic.SplitColor((uint)V5.IntValue,out iR,out iG,out iB);
 			System.Drawing.Pen	pen = new Pen(System.Drawing.Color.FromArgb(iA,iR,iG,iB));
 			CtrlZhiBiao.Pic.Coo.DrawLine(pen,V1.IntValue,V2.DoubleValue,V3.IntValue,V4.DoubleValue);
+			pen.Dispose();
 			return(CVar.GetVarTrue());
 		}
 		// FunPic_DrawLineInt
@@ -3921,6 +3928,7 @@ namespace BrariTia.Runtime
 			iA = BrariTia.Global.Pic.SplitColor((uint)V5.IntValue,out iR,out iG,out iB);
 			System.Drawing.Pen	pen = new Pen(System.Drawing.Color.FromArgb(iA,iR,iG,iB));
 			CtrlZhiBiao.Pic.Coo.DrawLine(pen,V1.IntValue,V2.IntValue,V3.IntValue,V4.IntValue);
+			pen.Dispose();
 			return(CVar.GetVarTrue());
 		}
 		// FunPic_BeginViewDayNo
@@ -4019,6 +4027,7 @@ namespace BrariTia.Runtime
 			iA = BrariTia.Global.Pic.SplitColor((uint)V2.IntValue,out iR,out iG,out iB);
 			System.Drawing.Brush	brush = new SolidBrush(Color.FromArgb(iA,iR,iG,iB));
 			CtrlZhiBiao.ShowDataText(V1.StringValue,brush);
+			brush.Dispose();
 			return(null);
 		}
 		// Fun_Pic_SetName
@@ -4126,6 +4135,7 @@ namespace BrariTia.Runtime
 			System.Drawing.Brush	brush = new SolidBrush(Color.FromArgb(iA,iR,iG,iB));
 			CtrlZhiBiao.Pic.m_graBack.DrawString(V.StringValue,CtrlZhiBiao.fontShow,
 				brush,V1.IntValue,V2.IntValue);
+			brush.Dispose();
 			return(null);
 		}
 		// FunPic_DrawBox
@@ -4148,6 +4158,7 @@ namespace BrariTia.Runtime
 			iA = BrariTia.Global.Pic.SplitColor((uint)V5.IntValue,out iR,out iG,out iB);
 			System.Drawing.Pen	pen = new Pen(System.Drawing.Color.FromArgb(iA,iR,iG,iB));
 			CtrlZhiBiao.Pic.Coo.DrawBox(pen,V1.IntValue,V2.DoubleValue,V3.IntValue,V4.DoubleValue);
+			pen.Dispose();
 			return(CVar.GetVarTrue());
 		}
 		// FunPic_DrawFillBox
@@ -4170,6 +4181,7 @@ namespace BrariTia.Runtime
 			iA = BrariTia.Global.Pic.SplitColor((uint)V5.IntValue,out iR,out iG,out iB);
 			SolidBrush	brush = new SolidBrush(Color.FromArgb(iA,iR,iG,iB));
 			CtrlZhiBiao.Pic.Coo.DrawBox(brush,V1.IntValue,V2.DoubleValue,V3.IntValue,V4.DoubleValue);
+			brush.Dispose();
 			return(CVar.GetVarTrue());
 		}
 		// FunPic_DrawCircle
@@ -4191,6 +4203,7 @@ namespace BrariTia.Runtime
 			iA = BrariTia.Global.Pic.SplitColor((uint)V4.IntValue,out iR,out iG,out iB);
 			System.Drawing.Pen	pen = new Pen(System.Drawing.Color.FromArgb(iA,iR,iG,iB));
 			CtrlZhiBiao.Pic.Coo.DrawCircle(pen,V1.IntValue,V2.DoubleValue,V3.IntValue);
+			pen.Dispose();
 			return(CVar.GetVarTrue());
 		}
 		// 与K线图有关的函数 结束

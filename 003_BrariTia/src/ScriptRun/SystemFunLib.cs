@@ -40,6 +40,9 @@ namespace BrariTia.ScriptRun
 
 			//连结所有系统函数脚本
 			System.Text.StringBuilder ScriptText = Link();
+			// A missing folder or an unreadable file leaves the library uncompiled, with its error.
+			if (Err.IsErr())
+				return;
 
 			//编译脚本
 			Compile(ScriptText.ToString());
@@ -60,13 +63,17 @@ namespace BrariTia.ScriptRun
 				{
 					for (int i=0; i<filelist.Length; i++)
 					{
-						ScriptText.Append(MyFile.ReadTextFile(filelist[i]));
+						string Text = MyFile.ReadTextFile(filelist[i]);
+						if (Text == null)
+							Err.MakeErr("无法读取系统函数脚本："+filelist[i]);
+						ScriptText.Append(Text);
 						ScriptText.Append("\r\n");
 					}
 				}
 			}
-			catch
+			catch (Exception e)
 			{
+				Err.MakeErr("无法找到系统函数目录："+SystemFunPath+"，"+e.Message);
 			}
 
 			return ScriptText;
