@@ -279,8 +279,9 @@ namespace BrariTia.Picture
 				str = Directory.GetFiles(UserZhiBiaoPath,"*.script");
 				CreateZhiBiaoList0(str,true);
 			}
-			catch
+			catch(Exception e)
 			{
+				MakeInitErrMsg(e.Message);
 				return;
 			}
 		}

@@ -79,10 +79,10 @@ namespace BrariTia.ScriptRun
 			{
 				VarStack.Var[i] = null; 
 			}
-			// Top is clamped to 0, not -1, so an emptied stack still reports slot 0 as its top.
+			// Top is clamped at -1, as in PopN, so an emptied stack reports no top.
 			Top = VarStack.FunSP-1;
 			if (Top< 0)
-				Top =0;
+				Top =-1;
 		}
 
 		//------------
