@@ -1519,131 +1519,129 @@ namespace BrariTia.Compile
         #region 求运算结果类型
         private bool SetOpResultType(CExpNode TreeNode, int OpNo)
         {
-            // The case numbers are operator numbers from Operator and must stay in step with its
-            // table. 1 to 6 are arithmetic, 7 to 9 unary, 10 to 15 comparison, 16 to 18 logic, 19
-            // array element, 20 to 26 assignment, and 27 to 28 casts.
-            switch (OpNo)
+            // OpNo is the operator's EOperator value, its index in Operator's table.
+            switch ((EOperator)OpNo)
             {
                 #region 二元运算
                 // 加
-                case 1:
+                case EOperator.Plus:
                     return SetOpResultType2Plus(TreeNode);
 
                 // 减
-                case 2:
+                case EOperator.Minus:
                     return SetOpResultType2Minus(TreeNode);
 
                 // 乘
-                case 3:
+                case EOperator.Multiply:
                     // Multiply, divide, quotient and remainder share the numeric-only rules of
                     // subtraction. Only "+" also accepts two strings.
                     return SetOpResultType2Minus(TreeNode);
 
                 // 除
-                case 4:
-                    return SetOpResultType2Minus(TreeNode);
-
-                // 商
-                case 5:
+                case EOperator.Divide:
                     return SetOpResultType2Minus(TreeNode);
 
                 // 余数
-                case 6:
+                case EOperator.Remainder:
+                    return SetOpResultType2Minus(TreeNode);
+
+                // 乘方
+                case EOperator.Power:
                     return SetOpResultType2Minus(TreeNode);
                 #endregion
 
                 #region 单元运算
                 // ++
-                case 7:
+                case EOperator.PlusPlus:
                     return SetOpResultType1PlusPlus(TreeNode);
 
                 // --
-                case 8:
+                case EOperator.MinusMinus:
                     return SetOpResultType1PlusPlus(TreeNode);
 
                 // 负
-                case 9:
+                case EOperator.Negative:
                     return SetOpResultType1Negative(TreeNode);
                 #endregion
 
                 #region 关系运算 小于 大于 小于等于 大于等于 等于 不等于
-                case 10:
+                case EOperator.Equal:
                     return SetOpResultType2Relative(TreeNode);
 
-                case 11:
+                case EOperator.Great:
                     return SetOpResultType2Relative(TreeNode);
 
-                case 12:
+                case EOperator.Little:
                     return SetOpResultType2Relative(TreeNode);
 
-                case 13:
+                case EOperator.GreatEqual:
                     return SetOpResultType2Relative(TreeNode);
 
-                case 14:
+                case EOperator.LittleEqual:
                     return SetOpResultType2Relative(TreeNode);
 
-                case 15:
+                case EOperator.UnEqual:
                     return SetOpResultType2Relative(TreeNode);
                 #endregion
 
                 #region 逻辑运算 且 或 非
                 // 逻辑且 &&
-                case 16:
+                case EOperator.And:
                     return SetOpResultType2And(TreeNode);
 
                 // 逻辑或 ||
-                case 17:
+                case EOperator.Or:
                     return SetOpResultType2And(TreeNode);
 
                 // 逻辑非 !
-                case 18:
+                case EOperator.Not:
                     return SetOpResultType1Not(TreeNode);
                 #endregion
 
                 #region 数组元素
-                case 19:
+                case EOperator.ArrayElement:
                     return SetOpResultType2ArrayElement(TreeNode);
                 #endregion
 
                 #region 赋值运算
                 // 赋值 =
-                case 20:
+                case EOperator.Evaluate:
                     return SetOpResultType2Evaluate(TreeNode);
 
                 // +=
-                case 21:
+                case EOperator.PlusEval:
                     // "+=" shares the rules of plain assignment, so string += string passes. The
                     // other compound assignments use the numeric rules.
                     return SetOpResultType2Evaluate(TreeNode);
 
                 // -=
-                case 22:
+                case EOperator.MinusEval:
                     return SetOpResultType2MinusEval(TreeNode);
 
                 // *=
-                case 23:
+                case EOperator.MultiplyEval:
                     return SetOpResultType2MinusEval(TreeNode);
 
                 // /=
-                case 24:
-                    return SetOpResultType2MinusEval(TreeNode);
-
-                // =\ 商赋值
-                case 25:
+                case EOperator.DivideEval:
                     return SetOpResultType2MinusEval(TreeNode);
 
                 // %= 余数赋值
-                case 26:
+                case EOperator.RemainderEval:
+                    return SetOpResultType2MinusEval(TreeNode);
+
+                // ^= 乘方赋值
+                case EOperator.PowerEval:
                     return SetOpResultType2MinusEval(TreeNode);
                 #endregion
 
                 #region 取类型值
                 // int
-                case 27:
+                case EOperator.ToInt:
                     return SetOpResultType1ToInt(TreeNode);
 
                 // double
-                case 28:
+                case EOperator.ToDouble:
                     return SetOpResultType1ToDouble(TreeNode);
                 #endregion
 
@@ -1662,8 +1660,7 @@ namespace BrariTia.Compile
             CExpNode DoubleNode = new CExpNode(TreeNode.Son);
             DoubleNode.Type = EExpNodeType.Sign;
             DoubleNode.ResultType = Var.EVarType.Double;
-            // RunNo 28 is the same number SetOpResultType uses for the double cast.
-            DoubleNode.RunNo = 28; // 转换为double
+            DoubleNode.RunNo = (int)EOperator.ToDouble; // 转换为double
             DoubleNode.Son = TreeNode.Son; // TreeNode.Son已放到DoubleNode.Son中去
             TreeNode.Son.Next = null;
             TreeNode.Son = DoubleNode;
@@ -1680,7 +1677,7 @@ namespace BrariTia.Compile
             CExpNode DoubleNode = new CExpNode(TreeNode.Son.Next);
             DoubleNode.Type = EExpNodeType.Sign;
             DoubleNode.ResultType = Var.EVarType.Double;
-            DoubleNode.RunNo = 28; // 转换为double
+            DoubleNode.RunNo = (int)EOperator.ToDouble; // 转换为double
             DoubleNode.Son = TreeNode.Son.Next; // TreeNode.Son已放到DoubleNode.Son中去
             TreeNode.Son.Next = DoubleNode;
             TreeNode.ResultType = Var.EVarType.Double;
@@ -2186,7 +2183,7 @@ namespace BrariTia.Compile
             CExpNode DoubleNode = new CExpNode(FatherNode.Son);
             DoubleNode.Type = EExpNodeType.Sign;
             DoubleNode.ResultType = Var.EVarType.Double;
-            DoubleNode.RunNo = 28; // 转换为double
+            DoubleNode.RunNo = (int)EOperator.ToDouble; // 转换为double
             DoubleNode.Son = FatherNode.Son; // TreeNode.Son已放到DoubleNode.Son中去
             FatherNode.Son.Next = null;
             FatherNode.Son = DoubleNode;
@@ -2202,7 +2199,7 @@ namespace BrariTia.Compile
             CExpNode DoubleNode = new CExpNode(LastNode.Next);
             DoubleNode.Type = EExpNodeType.Sign;
             DoubleNode.ResultType = Var.EVarType.Double;
-            DoubleNode.RunNo = 28; // 转换为double
+            DoubleNode.RunNo = (int)EOperator.ToDouble; // 转换为double
             DoubleNode.Son = LastNode.Next; // TreeNode.Son已放到DoubleNode.Son中去
             // The wrapped argument's own Next is cleared. The new node took that sibling link when
             // it was built from LastNode.Next.

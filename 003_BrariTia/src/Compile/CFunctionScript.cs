@@ -428,8 +428,8 @@ namespace BrariTia.Compile
 		private EKeyword GetKeywordID(string TokenWord)
 		{
 			// The loop index is cast straight to EKeyword, so the order of Keyword.KeywordString
-			// must match the enum for indexes 1 to 13.
-			for(int i=1;i<14;i++)
+			// must match the enum from index 1.
+			for(int i=1;i<(int)EKeyword.KeywordNumber;i++)
 			{
 				if(Keyword.KeywordString[i] == TokenWord)
 				{

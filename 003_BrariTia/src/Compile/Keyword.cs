@@ -7,7 +7,7 @@ namespace BrariTia.Compile
         static Keyword()
         {
             // Slot 0 is left null so keyword codes start at 1; lookups must skip index 0.
-            KeywordString = new string[14];
+            KeywordString = new string[(int)EKeyword.KeywordNumber];
             KeywordString[1] = "void";
             KeywordString[2] = "int";
             KeywordString[3] = "double";

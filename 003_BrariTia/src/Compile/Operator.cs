@@ -3,7 +3,7 @@ using System;
 namespace BrariTia.Compile
 {
     /// <summary>
-    /// Static table of the script language's operators, indexed by operator code from 1 to 28.
+    /// Static table of the script language's operators, indexed by EOperator code from 1.
     /// </summary>
     public class Operator
     {
@@ -26,9 +26,9 @@ namespace BrariTia.Compile
 
         static Operator()
         {
-            // Size 29 so codes 1..28 index directly; entry 0 stays default and every lookup loop
-            // starts at 1.
-            Op = new SOperator[29];
+            // Sized so the EOperator codes index directly; entry 0 (Null) stays default and every
+            // lookup loop starts at 1.
+            Op = new SOperator[(int)EOperator.OperatorNumber];
             SetOp();
         }
 
@@ -153,9 +153,8 @@ namespace BrariTia.Compile
 
         public static int GetOpNumber(string OpString)
         {
-            // Linear scan over codes 1..28; the bound must grow with the table. Returns -1 when
-            // the text is not an operator.
-            for (int i = 1; i < 29; i++)
+            // Linear scan over the codes from 1; returns -1 when the text is not an operator.
+            for (int i = 1; i < (int)EOperator.OperatorNumber; i++)
             {
                 if (Op[i].String == OpString)
                 {
@@ -167,7 +166,7 @@ namespace BrariTia.Compile
 
         public static int GetNo(string OpString)
         {
-            for (int i = 1; i < 29; i++)
+            for (int i = 1; i < (int)EOperator.OperatorNumber; i++)
             {
                 if (Op[i].String == OpString)
                 {
@@ -183,7 +182,7 @@ namespace BrariTia.Compile
         /// </summary>
         public static int GetNo(EOperatorPRI PRI)
         {
-            for (int i = 1; i < 29; i++)
+            for (int i = 1; i < (int)EOperator.OperatorNumber; i++)
             {
                 if (Op[i].PRI == PRI)
                 {
@@ -199,7 +198,7 @@ namespace BrariTia.Compile
         /// </summary>
         public static int GetPRI(string OpString)
         {
-            for (int i = 1; i < 29; i++)
+            for (int i = 1; i < (int)EOperator.OperatorNumber; i++)
             {
                 if (Op[i].String == OpString)
                 {

@@ -3,6 +3,7 @@ using System.Drawing;
 using BrariTia.Compile;
 using BrariTia.Var;
 using BrariTia.Global;
+using BrariTia.ScriptRun;
 
 namespace BrariTia.Runtime
 {
@@ -35,8 +36,8 @@ namespace BrariTia.Runtime
 		{
 			if(ComputeTree == null)
 				return(null);
-			// Operators dispatch on RunNo, not on a symbol. Each number must match the one the
-			// compiler gives the node, so renumbering one side breaks the other.
+			// Operators and internal functions dispatch on RunNo, not on a symbol: the compiler
+			// gives the node its EOperator or EInternalFun value.
 			switch(ComputeTree.Type)
 			{
 				case EExpNodeType.Const:
@@ -47,90 +48,90 @@ namespace BrariTia.Runtime
 					return(BrariTia.ScriptRun.VarStack.Peek(true,ComputeTree.VarNo));
 				case EExpNodeType.Sign:
 					// 符号
-					switch(ComputeTree.RunNo)
+					switch((EOperator)ComputeTree.RunNo)
 					{
-						case 1:
+						case EOperator.Plus:
 							//加号
 							return(MyPlus(ComputeTree));
-						case 2:
+						case EOperator.Minus:
 							// 减号
 							return(MyMinus(ComputeTree));
-						case 3:
+						case EOperator.Multiply:
 							// 乘号
 							return(MyMultiply(ComputeTree));
-						case 4:
+						case EOperator.Divide:
 							// 除号
 							return(MyDivide(ComputeTree));
-						case 5:
+						case EOperator.Remainder:
 							// 取模除号
 							return(MyRemainder(ComputeTree));
-						case 6:
+						case EOperator.Power:
 							// 乘方号
 							return(MyPower(ComputeTree));
-						case 7:
+						case EOperator.PlusPlus:
 							// ++
 							return(MyPlusPlus(ComputeTree));
-						case 8:
+						case EOperator.MinusMinus:
 							// --
 							return(MyMinusMinus(ComputeTree));
-						case 9:
+						case EOperator.Negative:
 							// -号
 							return(MyNegative(ComputeTree));
-						case 10:
+						case EOperator.Equal:
 							// 等于号
 							return(MyEqual(ComputeTree));
-						case 11:
+						case EOperator.Great:
 							// 大于号
 							return(MyGreat(ComputeTree));
-						case 12:
+						case EOperator.Little:
 							// 小于号
 							return(MyLittle(ComputeTree));
-						case 13:
+						case EOperator.GreatEqual:
 							// 大于等于
 							return(MyGreatEqual(ComputeTree));
-						case 14:
+						case EOperator.LittleEqual:
 							// 小于等于
 							return(MyLittleEqual(ComputeTree));
-						case 15:
+						case EOperator.UnEqual:
 							// 不等于
 							return(MyUnEqual(ComputeTree));
-						case 16:
+						case EOperator.And:
 							// &&
 							return(MyAnd(ComputeTree));
-						case 17:
+						case EOperator.Or:
 							// ||
 							return(MyOr(ComputeTree));
-						case 18:
+						case EOperator.Not:
 							// !
 							return(MyNot(ComputeTree));
-						case 19:
+						case EOperator.ArrayElement:
 							// []
 							return(MyArrayElement(ComputeTree));
-						case 20:
+						case EOperator.Evaluate:
 							// =
 							return(MyEvaluate(ComputeTree));
-						case 21:
+						case EOperator.PlusEval:
 							// +=
 							return(MyPlusEval(ComputeTree));
-						case 22:
+						case EOperator.MinusEval:
 							// -=
 							return(MyMinusEval(ComputeTree));
-						case 23:
+						case EOperator.MultiplyEval:
 							// *=
 							return(MyMultiplyEval(ComputeTree));
-						case 24:
+						case EOperator.DivideEval:
 							// /=
 							return(MyDivideEval(ComputeTree));
-						case 25:
+						case EOperator.RemainderEval:
 							// %=
 							return(MyRemainderEval(ComputeTree));
-						case 26:
+						case EOperator.PowerEval:
 							// **=
 							return(MyPowerEval(ComputeTree));
-						case 27:
+						case EOperator.ToInt:
 							// (int)
 							return(MyToInt(ComputeTree));
-						case 28:
+						case EOperator.ToDouble:
 							// (double)
 							return(MyToDouble(ComputeTree));
 					}
@@ -138,306 +139,304 @@ namespace BrariTia.Runtime
 					return(null);
 				case EExpNodeType.InternalFunction:
 					// 系统内部函数
-					switch(ComputeTree.RunNo)
+					switch((EInternalFun)ComputeTree.RunNo)
 					{
-						case 1:
+						case EInternalFun.NewInt:
 							return(FunNewInt(ComputeTree));
-						case 2:
+						case EInternalFun.NewDouble:
 							return(FunNewDouble(ComputeTree));
-						case 3:
+						case EInternalFun.NewString:
 							return(FunNewString(ComputeTree));
-						case 4:
+						case EInternalFun.DeleteInt:
 							return(FunDeleteInt(ComputeTree));
-						case 5:
+						case EInternalFun.DeleteDouble:
 							return(FunDeleteDouble(ComputeTree));
-						case 6:
+						case EInternalFun.DeleteString:
 							return(FunDeleteString(ComputeTree));
-						case 7:
+						case EInternalFun.IsNullInt:
 							return(FunIsNull(ComputeTree));
-						case 8:
+						case EInternalFun.IsNullDouble:
 							return(FunIsNull(ComputeTree));
-						case 9:
+						case EInternalFun.IsNullString:
 							return(FunIsNull(ComputeTree));
-						case 10:
+						case EInternalFun.Session_SetInt:
 							return(FunSession_Set(ComputeTree));
-						case 11:
+						case EInternalFun.Session_SetDouble:
 							return(FunSession_Set(ComputeTree));
-						case 12:
+						case EInternalFun.Session_SetString:
 							return(FunSession_Set(ComputeTree));
-						case 13:
+						case EInternalFun.Session_SetIntArray:
 							return(FunSession_Set(ComputeTree));
-						case 14:
+						case EInternalFun.Session_SetDoubleArray:
 							return(FunSession_Set(ComputeTree));
-						case 15:
+						case EInternalFun.Session_SetStringArray:
 							return(FunSession_Set(ComputeTree));
-						case 16:
+						case EInternalFun.Session_GetInt:
 							return(FunSession_GetInt(ComputeTree));
-						case 17:
+						case EInternalFun.Session_GetDouble:
 							return(FunSession_GetDouble(ComputeTree));
-						case 18:
+						case EInternalFun.Session_GetString:
 							return(FunSession_GetString(ComputeTree));
-						case 19:
+						case EInternalFun.Session_GetIntArray:
 							return(FunSession_GetIntArray(ComputeTree));
-						case 20:
+						case EInternalFun.Session_GetDoubleArray:
 							return(FunSession_GetDoubleArray(ComputeTree));
-						case 21:
+						case EInternalFun.Session_GetStringArray:
 							return(FunSession_GetStringArray(ComputeTree));
-						case 22:
+						case EInternalFun.ArrayLengthInt:
 							return(FunArrayLengthInt(ComputeTree));
-						case 23:
+						case EInternalFun.ArrayLengthDouble:
 							return(FunArrayLengthDouble(ComputeTree));
-						case 24:
+						case EInternalFun.ArrayLengthString:
 							return(FunArrayLengthString(ComputeTree));
-						case 25:
+						case EInternalFun.ArraySum:
 							return(FunArraySum(ComputeTree));
-						case 26:
+						case EInternalFun.ArrayMax:
 							return(FunArrayMax(ComputeTree));
-						case 27:
+						case EInternalFun.ArrayMin:
 							return(FunArrayMin(ComputeTree));
-						case 28:
+						case EInternalFun.ArrayLet:
 							return(FunArrayLet(ComputeTree));
-						case 29:
+						case EInternalFun.ArrayLetInt:
 							return(FunArrayLetInt(ComputeTree));
-						case 30:
+						case EInternalFun.STD:
 							return(FunSTD(ComputeTree));
-						case 31:
+						case EInternalFun.AddDate:
 							return(FunAddDate(ComputeTree));
-						// Case 38 is listed out of order. Dispatch goes by value, so placement
-						// does not matter, but the numbers must stay unique.
-						case 38:
+						case EInternalFun.Chr:
 							return(FunChr(ComputeTree));
-						case 32:
+						case EInternalFun.Substring:
 							return(FunSubstring(ComputeTree));
-						case 33:
+						case EInternalFun.ToStringInt:
 							return(FunToStringInt(ComputeTree));
-						case 34:
+						case EInternalFun.ToStringDouble:
 							return(FunToStringDouble(ComputeTree));
-						case 35:
+						case EInternalFun.ToStringDoubleFormat:
 							return(FunToStringDoubleFormat(ComputeTree));
-						case 36:
+						case EInternalFun.ToInt:
 							return(FunToInt(ComputeTree));
-						case 37:
+						case EInternalFun.ToDouble:
 							return(FunToDouble(ComputeTree));
-						case 40:
+						case EInternalFun.Trim:
 							return(FunTrim(ComputeTree));
-						case 41:
+						case EInternalFun.FExists:
 							return(FunFExists(ComputeTree));
-						case 42:
+						case EInternalFun.FOpenRead:
 							return(FunFOpenRead(ComputeTree));
-						case 43:
+						case EInternalFun.FClose:
 							return(FunFClose(ComputeTree));
-						case 44:
+						case EInternalFun.FLength:
 							return(FunFLength(ComputeTree));
-						case 45:
+						case EInternalFun.FSeek:
 							return(FunFSeek(ComputeTree));
-						case 46:
+						case EInternalFun.FRead:
 							return(FunFRead(ComputeTree));
-						case 47:
+						case EInternalFun.FReadInt:
 							return(FunFReadInt(ComputeTree));
-						case 48:
+						case EInternalFun.FReadString:
 							return(FunFReadString(ComputeTree));
-						case 49:
+						case EInternalFun.FReadFloat:
 							return(FunFReadFloat(ComputeTree));
-						case 50:
+						case EInternalFun.GetRootPath:
 							return(FunGetRootPath(ComputeTree));
-						case 51:
+						case EInternalFun.MessageBox:
 							return(FunMessageBox(ComputeTree));
 
-						case 52:
+						case EInternalFun.Win_Input:
 							return(FunWin_Input(ComputeTree));
-						case 53:
+						case EInternalFun.Win_ProgressBar_Show:
 							return(FunWin_ProgressBar_Show(ComputeTree));
-						case 54:
+						case EInternalFun.Win_ProgressBar_IsBreaked:
 							return(FunWin_ProgressBar_IsBreaked(ComputeTree));
-						case 55:
+						case EInternalFun.Win_ProgressBar_SetValue:
 							return(FunWin_ProgressBar_SetValue(ComputeTree));
 
-						case 56:
+						case EInternalFun.CodeTable_SetStockNumber:
 							return(FunCodeTable_SetStockNumber(ComputeTree));
-						case 57:
+						case EInternalFun.CodeTable_SetStock:
 							return(FunCodeTable_SetStock(ComputeTree));
-						case 58:
+						case EInternalFun.CodeTable_SetFinished:
 							return(FunCodeTable_SetFinished(ComputeTree));
 
-						case 59:
+						case EInternalFun.DayLine_SetReaded:
 							return(FunDayLine_SetReaded(ComputeTree));
-						case 60:
+						case EInternalFun.DayLine_IsReaded:
 							return(FunDayLine_IsReaded(ComputeTree));
-						case 61:
+						case EInternalFun.DayLine_SetStockNumber:
 							return(FunDayLine_SetStockNumber(ComputeTree));
-						case 62:
+						case EInternalFun.DayLine_SetDayLine:
 							return(FunDayLine_SetDayLine(ComputeTree));
-						case 63:
+						case EInternalFun.DayLine_SetFinished:
 							return(FunDayLine_SetFinished(ComputeTree));
 
-						case 64:
+						case EInternalFun.DayLine_GetTotleDays:
 							return(FunDayLine_GetTotleDays(ComputeTree));
 
-						case 65:
+						case EInternalFun.Stock_GetNumber:
 							return(FunStock_GetNumber(ComputeTree));
-						case 66:
+						case EInternalFun.Stock_IsShanghai:
 							return(FunStock_IsShanghai(ComputeTree));
-						case 67:
+						case EInternalFun.Stock_GetCode:
 							return(FunStock_GetCode(ComputeTree));
-						case 68:
+						case EInternalFun.Stock_GetName:
 							return(FunStock_GetName(ComputeTree));
-						case 69:
+						case EInternalFun.Stock_GetNo:
 							return(FunStock_GetNo(ComputeTree));
-						case 70:
+						case EInternalFun.Stock_GetNoSHCode:
 							return(FunStock_GetNoSHCode(ComputeTree));
-						case 71:
+						case EInternalFun.SetCurrentStock:
 							return(FunSetCurrentStock(ComputeTree));
 
-						case 72:
+						case EInternalFun.Result_SetStock:
 							return(FunResult_SetStock(ComputeTree));
-						case 73:
+						case EInternalFun.IsInBeginBlock:
 							return(FunIsInBeginBlock(ComputeTree));
 
-						case 74:
+						case EInternalFun.GetNowStockNo:
 							return(FunGetNowStockNo(ComputeTree));
-						case 75:
+						case EInternalFun.RefInt:
 							return(FunRef(ComputeTree));
-						case 76:
+						case EInternalFun.RefDouble:
 							return(FunRef(ComputeTree));
-						case 77:
+						case EInternalFun.RefString:
 							return(FunRef(ComputeTree));
-						case 78:
+						case EInternalFun.RefIntArray:
 							return(FunRef(ComputeTree));
-						case 79:
+						case EInternalFun.RefDoubleArray:
 							return(FunRef(ComputeTree));
-						case 80:
+						case EInternalFun.RefStringArray:
 							return(FunRef(ComputeTree));
-						case 81:
+						case EInternalFun.AbsRefInt:
 							return(FunAbsRef(ComputeTree));
-						case 82:
+						case EInternalFun.AbsRefDouble:
 							return(FunAbsRef(ComputeTree));
-						case 83:
+						case EInternalFun.AbsRefString:
 							return(FunAbsRef(ComputeTree));
-						case 84:
+						case EInternalFun.AbsRefIntArray:
 							return(FunAbsRef(ComputeTree));
-						case 85:
+						case EInternalFun.AbsRefDoubleArray:
 							return(FunAbsRef(ComputeTree));
-						case 86:
+						case EInternalFun.AbsRefStringArray:
 							return(FunAbsRef(ComputeTree));
-						case 87:
+						case EInternalFun.RefStockInt:
 							return(FunRefStock(ComputeTree));
-						case 88:
+						case EInternalFun.RefStockDouble:
 							return(FunRefStock(ComputeTree));
-						case 89:
+						case EInternalFun.RefStockString:
 							return(FunRefStock(ComputeTree));
-						case 90:
+						case EInternalFun.RefStockIntArray:
 							return(FunRefStock(ComputeTree));
-						case 91:
+						case EInternalFun.RefStockDoubleArray:
 							return(FunRefStock(ComputeTree));
-						case 92:
+						case EInternalFun.RefStockStringArray:
 							return(FunRefStock(ComputeTree));
 
-						case 93:
+						case EInternalFun.Open:
 							return(FunOpen(ComputeTree));
-						case 94:
+						case EInternalFun.High:
 							return(FunHigh(ComputeTree));
-						case 95:
+						case EInternalFun.Low:
 							return(FunLow(ComputeTree));
-						case 96:
+						case EInternalFun.Close:
 							return(FunClose(ComputeTree));
-						case 97:
+						case EInternalFun.Vol:
 							return(FunVol(ComputeTree));
-						case 103:
+						case EInternalFun.Date:
 							return(FunDate(ComputeTree));
 
-						case 98:
+						case EInternalFun.OpenN:
 							return(FunOpenN(ComputeTree));
-						case 99:
+						case EInternalFun.HighN:
 							return(FunHighN(ComputeTree));
-						case 100:
+						case EInternalFun.LowN:
 							return(FunLowN(ComputeTree));
-						case 101:
+						case EInternalFun.CloseN:
 							return(FunCloseN(ComputeTree));
-						case 102:
+						case EInternalFun.VolN:
 							return(FunVolN(ComputeTree));
-						case 104:
+						case EInternalFun.DateN:
 							return(FunDateN(ComputeTree));
 
-						case 105:
+						case EInternalFun.Up:
 							return(FunUp(ComputeTree));
-						case 106:
+						case EInternalFun.Dayno:
 							return(FunDayno(ComputeTree));
 						
-						case 107:
+						case EInternalFun.Count:
 							return(FunCount(ComputeTree));
-						case 108:
+						case EInternalFun.MoveSum:
 							return(FunMoveSum(ComputeTree));
-						case 109:
+						case EInternalFun.MoveMax:
 							return(FunMoveMax(ComputeTree));
-						case 110:
+						case EInternalFun.MoveMin:
 							return(FunMoveMin(ComputeTree));
 						// 111 and 112 are swapped in order here; each still maps to the function
 						// its number names.
-						case 112:
+						case EInternalFun.MoveFindMin:
 							return(FunMoveFindMin(ComputeTree));
-						case 111:
+						case EInternalFun.MoveFindMax:
 							return(FunMoveFindMax(ComputeTree));
-						case 113:
+						case EInternalFun.MoveFind:
 							return(FunMoveFind(ComputeTree));
-						case 114:
+						case EInternalFun.MoveFindNo:
 							return(FunMoveFindNo(ComputeTree));
-						case 115:
+						case EInternalFun.MoveMaxHigh:
 							return(FunMoveMaxHigh(ComputeTree));
-						case 116:
+						case EInternalFun.MoveMinLow:
 							return(FunMoveMinLow(ComputeTree));
 
-						case 117:
+						case EInternalFun.MA:
 							return(FunMA(ComputeTree));
-						case 118:
+						case EInternalFun.MADouble:
 							return(FunMADouble(ComputeTree));
-						case 119:
+						case EInternalFun.RSI:
 							return(FunRSI(ComputeTree));
 
-						case 120:
+						case EInternalFun.Pic_SetCooType:
 							return(FunPic_SetCooType(ComputeTree));
-						case 121:
+						case EInternalFun.Pic_SetCooBottomTop:
 							return(FunPic_SetCooBottomTop(ComputeTree));
-						case 122:
+						case EInternalFun.Pic_DrawCooLine:
 							return(FunPic_DrawCooLine(ComputeTree));
-						case 123:
+						case EInternalFun.Pic_DrawLine:
 							return(FunPic_DrawLine(ComputeTree));
-						case 124:
+						case EInternalFun.Pic_DrawLineInt:
 							return(FunPic_DrawLineInt(ComputeTree));
-						case 125:
+						case EInternalFun.Pic_BeginViewDayNo:
 							return(FunPic_BeginViewDayNo(ComputeTree));
-						case 126:
+						case EInternalFun.Pic_ViewDays:
 							return(FunPic_ViewDays(ComputeTree));
-						case 127:
+						case EInternalFun.Pic_MouseDayNo:
 							return(FunPic_MouseDayNo(ComputeTree));
-						case 128:
+						case EInternalFun.Pic_ViewWidth:
 							return(FunPic_ViewWidth(ComputeTree));
-						case 129:
+						case EInternalFun.Pic_ViewHeight:
 							return(FunPic_ViewHeight(ComputeTree));
 
-						case 130:
+						case EInternalFun.PicText_Clear:
 							return(FunPicText_Clear(ComputeTree));
-						case 131:
+						case EInternalFun.PicText_Show:
 							return(FunPicText_Show(ComputeTree));
-						case 132:
+						case EInternalFun.Pic_SetName:
 							return(FunPic_SetName(ComputeTree));
-						case 133:
+						case EInternalFun.Pic_GetPointY:
 							return(FunPic_GetPointY(ComputeTree));
-						case 134:
+						case EInternalFun.Pic_GetCooY:
 							return(FunPic_GetCooY(ComputeTree));
-						case 135:
+						case EInternalFun.Pic_GetMidPointX:
 							return(FunPic_GetMidPointX(ComputeTree));
-						case 136:
+						case EInternalFun.Pic_TextWidth:
 							return(FunPic_TextWidth(ComputeTree));
-						case 137:
+						case EInternalFun.Pic_DrawText:
 							return(FunPic_DrawText(ComputeTree));
-						case 138:
+						case EInternalFun.Pic_DrawBox:
 							return(FunPic_DrawBox(ComputeTree));
-						case 139:
+						case EInternalFun.Pic_DrawFillBox:
 							return(FunPic_DrawFillBox(ComputeTree));
-						case 140:
+						case EInternalFun.Pic_DrawCircle:
 							return(FunPic_DrawCircle(ComputeTree));
 
-						case 141:
+						case EInternalFun.GP_Forecast:
 							return(FunGP_Forecast(ComputeTree));
 					}
 					// An unknown internal function number yields null and nothing runs.
@@ -3842,10 +3841,10 @@ namespace BrariTia.Runtime
 				V1 = CVar.GetVarFalse();
 			switch(V1.IntValue)
 			{
-				case 1:
+				case (int)BrariTia.Picture.ECooType.Range:
 					CtrlZhiBiao.Pic.Coo.CooType = BrariTia.Picture.ECooType.Range;
 					break;
-				case 2:
+				case (int)BrariTia.Picture.ECooType.BottomFixed:
 					CtrlZhiBiao.Pic.Coo.CooType = BrariTia.Picture.ECooType.BottomFixed;
 					break;
 				default:
