@@ -2177,7 +2177,7 @@ namespace BrariTia.Compile
         }
 
         // 特定的合并两个子表达式
-        private CExpNode ParaTypeChange1(CExpNode FatherNode)
+        private CExpNode ParaTypeChangeFirst(CExpNode FatherNode)
         {
             // 为树节点加一个Double的节点
             CExpNode DoubleNode = new CExpNode(FatherNode.Son);
@@ -2245,7 +2245,7 @@ namespace BrariTia.Compile
                                 // hang off the previous argument's Next. So the wrapping method is
                                 // chosen by position.
                                 if (TreeNodeTmp == TreeNode.Son)
-                                    TreeNodeTmp = ParaTypeChange1(TreeNode);
+                                    TreeNodeTmp = ParaTypeChangeFirst(TreeNode);
                                 else
                                     TreeNodeTmp = ParaTypeChange(TreeNodeLast);
                             }

@@ -114,7 +114,7 @@ namespace BrariTia.Compile
 		{
 			for (int i = 0; i < Fun.Count; i++)
 			{
-				InitOfAFunComile(i);
+				InitOfAFunCompile(i);
 
 				// Stops at the first function that fails. Functions after it keep null code, and
 				// Err holds the error.
@@ -130,7 +130,7 @@ namespace BrariTia.Compile
 		}
 
 		// 各関数文のコンパイル前の初期化
-		private void InitOfAFunComile(int FunNo)
+		private void InitOfAFunCompile(int FunNo)
 		{
 			// Resets all static and per-function compile state. The label lists, the list of links
 			// and the break/continue depth would otherwise carry over from the previous function.
@@ -1341,7 +1341,7 @@ namespace BrariTia.Compile
 
 			if (Token.Type == ETokenType.BoundSign && Token.TokenString == "{")
 			{
-				return FindBlockEnd_1(Token.Next);
+				return FindBraceEnd(Token.Next);
 			}
 
 			// A plain statement must reach ';' before any brace. A '{' or '}' first means the ';'
@@ -1513,7 +1513,7 @@ namespace BrariTia.Compile
 		/// BlockBegin is the token after '{', and the depth starts at 1. For example, { { } } drops
 		/// to 0 only at the last '}'.
 		/// </summary>
-		private CToken FindBlockEnd_1(CToken BlockBegin)
+		private CToken FindBraceEnd(CToken BlockBegin)
 		{
 			CToken Token = BlockBegin;
 			int n = 1;

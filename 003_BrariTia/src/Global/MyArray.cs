@@ -6,7 +6,7 @@ namespace BrariTia.Global
     /// </summary>
     public class MyArray
     {
-        public static void RedimArray(ref int[] a, int NewNumber)
+        public static void ReDimArray(ref int[] a, int NewNumber)
         {
             int nNumber = a.Length;
             // Same size or a negative size leaves the array untouched; growing keeps all elements

@@ -126,7 +126,7 @@ namespace BrariTia.Picture
             //n 合法
             m_iDayNo = n;
             m_Visible = true;
-            Show1(n);
+            DrawBar(n);
         }
 
         //DayNo 隐藏光标条
@@ -148,11 +148,11 @@ namespace BrariTia.Picture
             }
             //n 合法
             m_Visible = false;
-            Hide1(m_iDayNo);
+            EraseBar(m_iDayNo);
         }
 
         //显示光标条
-        private void Show1(int DayNo)
+        private void DrawBar(int DayNo)
         {
             // Saves the single column under the cursor from the picture's image before drawing
             // over it.
@@ -164,11 +164,11 @@ namespace BrariTia.Picture
         }
 
         //隐藏光标
-        private void Hide1(int DayNo)
+        private void EraseBar(int DayNo)
         {
             int k = (int)m_Coo.GetPointX(DayNo);
             // Restores the saved column; only valid if the page and day width are unchanged since
-            // Show1, or the wrong column is repainted.
+            // DrawBar, or the wrong column is repainted.
             m_graBack.DrawImage(m_Bar, new Rectangle(k, 0, 1, m_Pic.Height), 0, 0, 1, m_Pic.Height, System.Drawing.GraphicsUnit.Pixel);
         }
 

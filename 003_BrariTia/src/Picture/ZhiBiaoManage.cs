@@ -182,7 +182,7 @@ namespace BrariTia.Picture
 			if(ss!=null)
 			{
 				ZhiBiaoView[0] = new int[ss.Length];
-				SetZhiBiaoView1(ZhiBiaoView[0] , ss);
+				SetZhiBiaoViewNos(ZhiBiaoView[0] , ss);
 			}
 
 			s = ZhiBiaoViewIni.ReadString("2","zb","");
@@ -190,7 +190,7 @@ namespace BrariTia.Picture
 			if(ss!=null)
 			{
 				ZhiBiaoView[1] = new int[ss.Length];
-				SetZhiBiaoView1(ZhiBiaoView[1] , ss);
+				SetZhiBiaoViewNos(ZhiBiaoView[1] , ss);
 			}
 
 			s = ZhiBiaoViewIni.ReadString("3","zb","");
@@ -198,11 +198,11 @@ namespace BrariTia.Picture
 			if(ss!=null)
 			{
 				ZhiBiaoView[2] = new int[ss.Length];
-				SetZhiBiaoView1(ZhiBiaoView[2] , ss);
+				SetZhiBiaoViewNos(ZhiBiaoView[2] , ss);
 			}
 		}
 		
-		private static void SetZhiBiaoView1(int[] zbView,string[] zbName)
+		private static void SetZhiBiaoViewNos(int[] zbView,string[] zbName)
 		{
 			for(int i=0;i<zbName.Length;i++)
 			{
@@ -274,10 +274,10 @@ namespace BrariTia.Picture
 			{
 				//到指定的文件夹搜索所有指标的
 				string[] str = Directory.GetFiles(SystemZhiBiaoPath,"*.script");
-				CreateZhiBiaoList0(str,false);
+				AddZhiBiaoFiles(str,false);
 
 				str = Directory.GetFiles(UserZhiBiaoPath,"*.script");
-				CreateZhiBiaoList0(str,true);
+				AddZhiBiaoFiles(str,true);
 			}
 			catch(Exception e)
 			{
@@ -286,7 +286,7 @@ namespace BrariTia.Picture
 			}
 		}
 
-		private static void CreateZhiBiaoList0( string[] Filename,bool IsUser)
+		private static void AddZhiBiaoFiles( string[] Filename,bool IsUser)
 		{
 			if(Filename==null) { return; }
 			for(int i=0;i<Filename.Length;i++)

@@ -157,7 +157,7 @@ namespace BrariTia.Runtime
 			// variable is cleared back to Null rather than left half-built.
 			if(!this.SetArray(ArrayVarType))
 				return false;
-			if(!this.ArrayVar.CreatArray(ArrayVarType, Size))
+			if(!this.ArrayVar.CreateArray(ArrayVarType, Size))
 			{
 				this.Clear();
 				return false;

@@ -15,9 +15,9 @@ namespace BrariTia.Var
         public string[] StringArray;
 
         public CArrayVar() { Clear(); }
-        public CArrayVar(EArrayVarType ArrayVarType, int Size) { CreatArray(ArrayVarType, Size); }
+        public CArrayVar(EArrayVarType ArrayVarType, int Size) { CreateArray(ArrayVarType, Size); }
 
-        public bool CreatArray(EArrayVarType ArrayVarType, int Size)
+        public bool CreateArray(EArrayVarType ArrayVarType, int Size)
         {
             // Clearing first means a rejected size or unknown type leaves the variable Null and
             // empty.
