@@ -55,7 +55,7 @@ namespace SelmeTra
         {
             // Only the exact text "1" reads as true; any other stored text, such as "true", reads
             // as false.
-            if(ReadString(Section, Key, def?"1":"0")!="1")return(false); else return true;
+            return ReadString(Section, Key, def?"1":"0")=="1";
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace SelmeTra
         {
             // The default goes through ToString and comes back through Convert with the current
             // culture, so a file written under another decimal separator can fail to parse.
-            return Convert.ToDouble(ReadString(Section, Key, (def).ToString()));
+            return Convert.ToDouble(ReadString(Section, Key, def.ToString()));
         }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace SelmeTra
             
             // The return value is the count of bytes copied, not counting the terminating zero;
             // when the key is missing the API copies def instead.
-            int bufLen = GetPrivateProfileString(Section,Key,def, Buffer, 20000, path);
+            int bufLen = GetPrivateProfileString(Section,Key,def, Buffer, Buffer.Length, path);
             
             // Encoding.Default is the system ANSI code page, which matches the byte form used by
             // the non-wide API entry point.
@@ -119,7 +119,7 @@ namespace SelmeTra
             
             int start=0;
             //取得节下所有键名
-            int bufLen=GetPrivateProfileString(Section,null,null,buf,2048,path);
+            int bufLen=GetPrivateProfileString(Section,null,null,buf,buf.Length,path);
             
             int i;
             for(i=0;i<bufLen;i++)
@@ -128,7 +128,7 @@ namespace SelmeTra
                 // each ending in a zero byte, so a zero byte closes the current name. A name that
                 // is not followed by a zero inside bufLen is dropped. The name's bytes are decoded
                 // together with Encoding.Default, as ReadString does, so a multi-byte name stays whole.
-                if(buf[i].ToString()=="0")
+                if(buf[i]==0)
                 {
                     AL.Add(Encoding.Default.GetString(buf,start,i-start));
                     start=i+1;

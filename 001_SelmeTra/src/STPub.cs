@@ -114,10 +114,7 @@ namespace SelmeTra
         /// <returns>布尔型：true确定，false否定</returns>
         public static bool Confirm(string Msg, string sTitle)
         {
-            if (MessageBox.Show(Msg, sTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
-                return true;
-            else
-                return false;
+            return MessageBox.Show(Msg, sTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
         }
         /// <summary>
         ///  获得数据源文件路径
@@ -445,11 +442,10 @@ namespace SelmeTra
         public static string S1OrS2(string s1, string s2)
         {
             if (s2 == "") return s1;
-            if (s2[s2.Length - 1].ToString() != ",") s2 += ",";
-            char b = ',';
-            foreach (string s in s1.Split(b))
-                if (s.ToString() != "" && ("," + s2).IndexOf("," + s.ToString() + ",") < 0)
-                    s2 = s2 + s.ToString() + ",";
+            if (s2[s2.Length - 1] != ',') s2 += ",";
+            foreach (string s in s1.Split(','))
+                if (s != "" && ("," + s2).IndexOf("," + s + ",") < 0)
+                    s2 = s2 + s + ",";
             return s2;
         }
 

@@ -32,72 +32,63 @@ namespace SelmeTra
     {
       // All search folders sit under the Search folder beside the program and end with a
       // backslash, so file names are appended directly.
-      string sPath = Application.StartupPath + "\\Search\\";
-      return sPath;
+      return Application.StartupPath + "\\Search\\";
     }
     /// <summary>
     /// 取得系统条件公式目录
     /// </summary>
     public static string SysCondPath()
     {
-      string sPath = Application.StartupPath + "\\Search\\SysCond\\";
-      return sPath;
+      return Application.StartupPath + "\\Search\\SysCond\\";
     }
     /// <summary> 
     /// 取得用户条件公式目录
     /// </summary>
     public static string UserCondPath()
     {
-      string sPath = Application.StartupPath + "\\Search\\UserCond\\";
-      return sPath;
+      return Application.StartupPath + "\\Search\\UserCond\\";
     }
     /// <summary>
     /// 取得系统条件组合目录
     /// </summary>
     public static string SysCondsPath()
     {
-      string sPath = Application.StartupPath + "\\Search\\SysConds\\";
-      return sPath;
+      return Application.StartupPath + "\\Search\\SysConds\\";
     }
     /// <summary> 
     /// 取得用户条件组合目录
     /// </summary>
     public static string UserCondsPath()
     {
-      string sPath = Application.StartupPath + "\\Search\\UserConds\\";
-      return sPath;
+      return Application.StartupPath + "\\Search\\UserConds\\";
     }
     /// <summary>
     /// 取得系统脚本目录
     /// </summary>
     public static string SysScriptPath()
     {
-      string sPath = Application.StartupPath + "\\Search\\SysScript\\";
-      return sPath;
+      return Application.StartupPath + "\\Search\\SysScript\\";
     }
     /// <summary>
     /// 取得用户脚本目录
     /// </summary>
     public static string UserScriptPath()
     {
-      string sPath = Application.StartupPath + "\\Search\\UserScript\\";
-      return sPath;
+      return Application.StartupPath + "\\Search\\UserScript\\";
     }
     /// <summary>
     /// 取得系统直观条件目录
     /// </summary>
     public static string SysFacePath()
     {
-      string sPath = Application.StartupPath + "\\Search\\SysFace\\";
-      return sPath;
+      return Application.StartupPath + "\\Search\\SysFace\\";
     }
     /// <summary>
     /// 取得用户直观条件目录
     /// </summary>
     public static string UserFacePath()
     {
-      string sPath = Application.StartupPath + "\\Search\\UserFace\\";
-      return sPath;
+      return Application.StartupPath + "\\Search\\UserFace\\";
     }
 
     /// <summary>
@@ -366,7 +357,7 @@ namespace SelmeTra
             // The selection is kept in Tag so GetSel can combine checked groups without reading
             // the files again.
             SubNode.Tag = Sel;
-            SubNode.Checked = blockNode.SelectSingleNode("checked").InnerText.Trim().ToLower() == "yes" ? true : false;
+            SubNode.Checked = blockNode.SelectSingleNode("checked").InnerText.Trim().ToLower() == "yes";
             tnode.Nodes.Add(SubNode);
           }
         }

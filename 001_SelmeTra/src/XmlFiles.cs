@@ -28,8 +28,7 @@ namespace SelmeTra
 
         public System.Xml.XmlNode FindNode(string xPath)
         {
-            XmlNode xmlNode = SelectSingleNode(xPath);
-            return xmlNode;
+            return SelectSingleNode(xPath);
         }
 
 
@@ -41,8 +40,7 @@ namespace SelmeTra
 
         public XmlNodeList GetNodeList(string xPath)
         {
-            XmlNodeList xmlNode = SelectSingleNode(xPath).ChildNodes;
-            return xmlNode;
+            return SelectSingleNode(xPath).ChildNodes;
         }
 
     }

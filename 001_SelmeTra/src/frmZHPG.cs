@@ -188,8 +188,7 @@ namespace SelmeTra
 				Search.GetScript(sFile,ref sPath1,ref sPath2);
 
 				//是否要加入预编译指示
-				bool isXMLP;
-				isXMLP=(sPath1!=sPath2)?true:false;
+				bool isXMLP=sPath1!=sPath2;
 
 				//解释选股公式
 				Run.Err.ClearErr();

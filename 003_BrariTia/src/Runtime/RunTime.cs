@@ -2475,8 +2475,7 @@ namespace BrariTia.Runtime
 				Message = V2.StringValue;
 			if(V3 != null && V3.Type == EVarType.String)
 				Value = V3.StringValue;
-			CVar	Return = CVar.GetVarString(BrariTia.Windows.CUserMessage.InputBox(Title,Message,Value));
-			return(Return);
+			return(CVar.GetVarString(BrariTia.Windows.CUserMessage.InputBox(Title,Message,Value)));
 		}
 		
 		// 进度条
