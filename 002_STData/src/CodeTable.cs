@@ -51,7 +51,7 @@ namespace STData
             {
                 aCode[n] = sCodeTable[n].Code;
             }
-            Global.QuickSort.QuikSort(aSortCode, aCode, iNumber);
+            Global.QuickSort.Sort(aSortCode, aCode, iNumber);
         }
 
         static private void SortName()
@@ -62,7 +62,7 @@ namespace STData
             {
                 aName[n] = sCodeTable[n].Name;
             }
-            Global.QuickSort.QuikSort(aSortName, aName, iNumber);
+            Global.QuickSort.Sort(aSortName, aName, iNumber);
         }
 
         static private void SortPY()
@@ -73,7 +73,7 @@ namespace STData
             {
                 aPY[n] = sCodeTable[n].PY;
             }
-            Global.QuickSort.QuikSort(aSortPY, aPY, iNumber);
+            Global.QuickSort.Sort(aSortPY, aPY, iNumber);
         }
 
         /// <summary>

@@ -41,27 +41,27 @@ namespace STData.Global
 		{
 			// Key names come back as one buffer of null-separated strings; a list longer than 2048
 			// bytes is truncated.
-			ArrayList KEYLIST = new ArrayList();			
+			ArrayList KeyList = new ArrayList();			
 			
 			int KeyStart=0;
-			Byte[] Object = new Byte[2048];
-			int len = GetPrivateProfileString(Section,null,null,Object,2048,this.path);			
+			Byte[] Buffer = new Byte[2048];
+			int len = GetPrivateProfileString(Section,null,null,Buffer,Buffer.Length,this.path);			
 				
 			// A name is added only when its terminating zero is reached, so a truncated final name
 			// is dropped. Its bytes are decoded together with the ANSI code page, as ReadString
 			// does, so a multi-byte name stays whole.
 			for (int i = 0;i < len;i++)
 			{			
-				if (Object[i].ToString() == "0") 
+				if (Buffer[i] == 0) 
 				{				
-					KEYLIST.Add(System.Text.Encoding.Default.GetString(Object,KeyStart,i-KeyStart));
+					KeyList.Add(System.Text.Encoding.Default.GetString(Buffer,KeyStart,i-KeyStart));
 					KeyStart=i+1;
 				}
 			}
-            string[] Value = new string[KEYLIST.Count];
-            for (int i = 0; i < KEYLIST.Count; i++)
+            string[] Value = new string[KeyList.Count];
+            for (int i = 0; i < KeyList.Count; i++)
             {
-                Value[i] = (string)KEYLIST[i];
+                Value[i] = (string)KeyList[i];
             }
             return Value;			
 		}
@@ -87,7 +87,7 @@ namespace STData.Global
 		{
 			// Values longer than the buffer are cut short without any error.
 			Byte[]  buffer = new Byte[20000];
-			int bufLen = GetPrivateProfileString(Section,Key,def,buffer,20000,path);
+			int bufLen = GetPrivateProfileString(Section,Key,def,buffer,buffer.Length,path);
 			// Decoded with the system ANSI code page, matching the narrow API the declaration
 			// binds to by default.
 			return System.Text.Encoding.Default.GetString(buffer,0,bufLen);
@@ -132,15 +132,15 @@ namespace STData.Global
         //获得布尔值
         public bool ReadBool(string Section, string Key, bool def)
 		{
-            string value = ReadString(Section, Key, def == true ? "1" : "0");
+            string value = ReadString(Section, Key, def ? "1" : "0");
 			// Anything other than exactly "1", including "true", reads as false.
-			return (value=="1")? true:false;
+			return value=="1";
 		}
 
         //写布尔值
         public void WriteBool(string Section, string Key, bool Value)
 		{
-			WriteString(Section,Key,Value==true ? "1":"0");
+			WriteString(Section,Key,Value ? "1":"0");
 		}
 	}
 }

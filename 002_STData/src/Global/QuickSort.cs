@@ -13,20 +13,20 @@ namespace STData.Global
         /// Fills aInt with 0..Number-1 and then reorders those indices so aString[aInt[k]] ascends;
         /// aString itself is left untouched.
         /// </summary>
-        static public void QuikSort(int[] aInt, String[] aString, int Number)
+        static public void Sort(int[] aInt, String[] aString, int Number)
         {
             for (int n = 0; n < Number; ++n)
             {
                 aInt[n] = n;
             }
-            QuikSortString(aInt, aString, 0, Number - 1);
+            SortString(aInt, aString, 0, Number - 1);
         }
 
         /// <summary>
         /// Sorts aInt[i0..j0] in place by the strings the entries point to, using culture-sensitive
         /// String.Compare.
         /// </summary>
-        static private void QuikSortString(int[] aInt, String[] aString, int i0, int j0)
+        static private void SortString(int[] aInt, String[] aString, int i0, int j0)
         {
             int temp, flag;
             int i = i0, j = j0;
@@ -101,24 +101,24 @@ namespace STData.Global
             // The hole ends at the pivot's final position; the two sides are then sorted
             // recursively, so very deep ranges cost stack depth.
             aInt[flag] = temp;
-            QuikSortString(aInt, aString, i0, flag - 1);
-            QuikSortString(aInt, aString, flag + 1, j0);
+            SortString(aInt, aString, i0, flag - 1);
+            SortString(aInt, aString, flag + 1, j0);
         }
 
         /// <summary>
         /// Same as the string version but ordered by aDouble; NaN compares false both ways and is
         /// left wherever it falls.
         /// </summary>
-        static public void QuikSort(int[] aInt, double[] aDouble, int Number)
+        static public void Sort(int[] aInt, double[] aDouble, int Number)
         {
             for (int n = 0; n < Number; ++n)
             {
                 aInt[n] = n;
             }
-            QuikSortDouble(aInt, aDouble, 0, Number - 1);
+            SortDouble(aInt, aDouble, 0, Number - 1);
         }
 
-        static private void QuikSortDouble(int[] aInt, double[] aDouble, int i0, int j0)
+        static private void SortDouble(int[] aInt, double[] aDouble, int i0, int j0)
         {
             int temp, flag;
             int i = i0, j = j0;
@@ -184,8 +184,8 @@ namespace STData.Global
                 }
             }
             aInt[flag] = temp;
-            QuikSortDouble(aInt, aDouble, i0, flag - 1);
-            QuikSortDouble(aInt, aDouble, flag + 1, j0);
+            SortDouble(aInt, aDouble, i0, flag - 1);
+            SortDouble(aInt, aDouble, flag + 1, j0);
         }
     
     }
