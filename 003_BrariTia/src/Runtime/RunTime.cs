@@ -528,9 +528,9 @@ namespace BrariTia.Runtime
 
 			switch(Tmp.Type)
 			{
-				// Now is the lvalue form made by the [] operator: it holds an array and an index,
-				// not a value.
-				case EVarType.Now:
+				// ArrayElement is the lvalue form made by the [] operator: it holds an array and an
+				// index, not a value.
+				case EVarType.ArrayElement:
 					Sub = Tmp.ArraySub;
 					if(Sub < 0)
 						return(null);
@@ -1280,7 +1280,7 @@ namespace BrariTia.Runtime
 			// index is not range-checked here; bounds are checked when the reference is used.
 			if(V1.Temp != 0 || V2.Type != EVarType.Int)
 				return(null);
-			Return.Type = EVarType.Now;
+			Return.Type = EVarType.ArrayElement;
 			Return.ArraySub = V2.IntValue;
 			Return.ArrayVar = V1.ArrayVar;
 			return(Return);
@@ -1288,7 +1288,7 @@ namespace BrariTia.Runtime
 		// 赋值
 		private static CVar MyEvaluate(CExpNode ComputeTree)
 		{
-			// The left side is evaluated without resolving, so that a Now element reference or the
+			// The left side is evaluated without resolving, so that an ArrayElement reference or the
 			// named variable itself can be written to.
 			CVar V1 = Compute(ComputeTree.Son);
 			CVar V2 = ComputeValue(ComputeTree.Son.Next);
@@ -1330,13 +1330,13 @@ namespace BrariTia.Runtime
 						return(V2);
 					// Array assignment copies only the ArrayVar reference, so both variables then
 					// share one array, and changes through one are seen through the other.
-					case EVarType.ArrayInt:
+					case EVarType.IntArray:
 						V1.ArrayVar = V2.ArrayVar;
 						return(V2);
-					case EVarType.ArrayDouble:
+					case EVarType.DoubleArray:
 						V1.ArrayVar = V2.ArrayVar;
 						return(V2);
-					case EVarType.ArrayString:
+					case EVarType.StringArray:
 						V1.ArrayVar = V2.ArrayVar;
 						return(V2);
 				}
@@ -1345,7 +1345,7 @@ namespace BrariTia.Runtime
 
 			// Element assignment: the index is bounds-checked and the value must match the element
 			// type exactly.
-			if(V1.Type == EVarType.Now)
+			if(V1.Type == EVarType.ArrayElement)
 			{
 				CArrayVar VT = V1.ArrayVar;
 				if(VT == null)
@@ -1412,7 +1412,7 @@ namespace BrariTia.Runtime
 				}
 				return(null);
 			}
-			if(V1.Type == EVarType.Now)
+			if(V1.Type == EVarType.ArrayElement)
 			{
 				CVar		V;
 				// For an element, the result is returned in a temporary, never in the array cell
@@ -1490,7 +1490,7 @@ namespace BrariTia.Runtime
 			int Length = V.IntValue;
 			if(Length < 0 || Length > BrariTia.Global.FunGlobal.MAX_ARRAY_SIZE)
 				return(null);
-			Return.Type = EVarType.ArrayInt;
+			Return.Type = EVarType.IntArray;
 			Return.ArrayVar = new CArrayVar(EArrayVarType.Int,Length);
 			return(Return);
 		}
@@ -1510,7 +1510,7 @@ namespace BrariTia.Runtime
 			int Length = V.IntValue;
 			if(Length < 0 || Length > BrariTia.Global.FunGlobal.MAX_ARRAY_SIZE)
 				return(null);
-			Return.Type = EVarType.ArrayDouble;
+			Return.Type = EVarType.DoubleArray;
 			Return.ArrayVar = new CArrayVar(EArrayVarType.Double,Length);
 			return(Return);
 		}
@@ -1530,7 +1530,7 @@ namespace BrariTia.Runtime
 			int Length = V.IntValue;
 			if(Length < 0 || Length > BrariTia.Global.FunGlobal.MAX_STRING_ARRAY_SIZE)
 				return(null);
-			Return.Type = EVarType.ArrayString;
+			Return.Type = EVarType.StringArray;
 			Return.ArrayVar = new CArrayVar(EArrayVarType.String,Length);
 			return(Return);
 		}
@@ -1540,7 +1540,7 @@ namespace BrariTia.Runtime
 		{
 			CVar	V;
 			V = ComputeValue(ComputeTree.Son);
-			if(V == null || V.Type != EVarType.ArrayInt)
+			if(V == null || V.Type != EVarType.IntArray)
 				return(null);
 			if(V.ArrayVar != null)
 				V.ArrayVar.Clear();
@@ -1551,7 +1551,7 @@ namespace BrariTia.Runtime
 		{
 			CVar	V;
 			V = ComputeValue(ComputeTree.Son);
-			if(V == null || V.Type != EVarType.ArrayDouble)
+			if(V == null || V.Type != EVarType.DoubleArray)
 				return(null);
 			if(V.ArrayVar != null)
 				V.ArrayVar.Clear();
@@ -1562,7 +1562,7 @@ namespace BrariTia.Runtime
 		{
 			CVar	V;
 			V = ComputeValue(ComputeTree.Son);
-			if(V == null || V.Type != EVarType.ArrayString)
+			if(V == null || V.Type != EVarType.StringArray)
 				return(null);
 			if(V.ArrayVar != null)
 				V.ArrayVar.Clear();
@@ -1581,7 +1581,7 @@ namespace BrariTia.Runtime
 			{
 				case EVarType.Null:
 					return(CVar.GetVarTrue());
-				case EVarType.Now:
+				case EVarType.ArrayElement:
 					int Sub = V.ArraySub;
 					if(Sub < 0)
 						return(CVar.GetVarTrue());
@@ -1683,7 +1683,7 @@ namespace BrariTia.Runtime
 			if(CurrentFunLib == null || CurrentFunLib.Environment == null)
 				return(null);
 			V = CurrentFunLib.Environment.Session.GetVar(V1.StringValue);
-			if(V == null || V.Type != EVarType.ArrayInt)
+			if(V == null || V.Type != EVarType.IntArray)
 				return(null);
 			return(V);
 		}
@@ -1697,7 +1697,7 @@ namespace BrariTia.Runtime
 			if(CurrentFunLib == null || CurrentFunLib.Environment == null)
 				return(null);
 			V = CurrentFunLib.Environment.Session.GetVar(V1.StringValue);
-			if(V == null || V.Type != EVarType.ArrayDouble)
+			if(V == null || V.Type != EVarType.DoubleArray)
 				return(null);
 			return(V);
 		}
@@ -1711,7 +1711,7 @@ namespace BrariTia.Runtime
 			if(CurrentFunLib == null || CurrentFunLib.Environment == null)
 				return(null);
 			V = CurrentFunLib.Environment.Session.GetVar(V1.StringValue);
-			if(V == null || V.Type != EVarType.ArrayString)
+			if(V == null || V.Type != EVarType.StringArray)
 				return(null);
 			return(V);
 		}
@@ -1722,7 +1722,7 @@ namespace BrariTia.Runtime
 			int[]	IArray;
 
 			V = ComputeValue(ComputeTree.Son);
-			if(V == null || V.Type != EVarType.ArrayInt)
+			if(V == null || V.Type != EVarType.IntArray)
 				return(null);
 			// GetVarFalse gives an int 0, which is also the result used when there is no backing
 			// array.
@@ -1742,7 +1742,7 @@ namespace BrariTia.Runtime
 			double[]	DArray;
 
 			V = ComputeValue(ComputeTree.Son);
-			if(V == null || V.Type != EVarType.ArrayDouble)
+			if(V == null || V.Type != EVarType.DoubleArray)
 				return(null);
 			CVar	V1 = CVar.GetVarFalse();
 			if(V.ArrayVar == null)
@@ -1760,7 +1760,7 @@ namespace BrariTia.Runtime
 			string[]	SArray;
 
 			V = ComputeValue(ComputeTree.Son);
-			if(V == null || V.Type != EVarType.ArrayString)
+			if(V == null || V.Type != EVarType.StringArray)
 				return(null);
 			CVar	V1 = CVar.GetVarFalse();
 			if(V.ArrayVar == null)
@@ -1786,7 +1786,7 @@ namespace BrariTia.Runtime
 			V1 = ComputeValue(ComputeTree.Son);
 			V2 = ComputeValue(ComputeTree.Son.Next);
 			V3 = ComputeValue(ComputeTree.Son.Next.Next);
-			if(V1 == null || V1.Type != EVarType.ArrayDouble)
+			if(V1 == null || V1.Type != EVarType.DoubleArray)
 				return(null);
 			if(V2 == null || V2.Type != EVarType.Int ||
 				V3 == null || V3.Type != EVarType.Int)
@@ -1830,7 +1830,7 @@ namespace BrariTia.Runtime
 			V1 = ComputeValue(ComputeTree.Son);
 			V2 = ComputeValue(ComputeTree.Son.Next);
 			V3 = ComputeValue(ComputeTree.Son.Next.Next);
-			if(V1 == null || V1.Type != EVarType.ArrayDouble)
+			if(V1 == null || V1.Type != EVarType.DoubleArray)
 				return(null);
 			if(V2 == null || V2.Type != EVarType.Int ||
 				V3 == null || V3.Type != EVarType.Int)
@@ -1874,7 +1874,7 @@ namespace BrariTia.Runtime
 			V1 = ComputeValue(ComputeTree.Son);
 			V2 = ComputeValue(ComputeTree.Son.Next);
 			V3 = ComputeValue(ComputeTree.Son.Next.Next);
-			if(V1 == null || V1.Type != EVarType.ArrayDouble)
+			if(V1 == null || V1.Type != EVarType.DoubleArray)
 				return(null);
 			if(V2 == null || V2.Type != EVarType.Int ||
 				V3 == null || V3.Type != EVarType.Int)
@@ -1918,7 +1918,7 @@ namespace BrariTia.Runtime
 			V2 = ComputeValue(ComputeTree.Son.Next);
 			V3 = ComputeValue(ComputeTree.Son.Next.Next);
 			V4 = ComputeValue(ComputeTree.Son.Next.Next.Next);
-			if(V1 == null || V1.Type != EVarType.ArrayDouble)
+			if(V1 == null || V1.Type != EVarType.DoubleArray)
 				return(null);
 			if(V2 == null || V2.Type != EVarType.Int ||
 				V3 == null || V3.Type != EVarType.Int)
@@ -1953,7 +1953,7 @@ namespace BrariTia.Runtime
 			V2 = ComputeValue(ComputeTree.Son.Next);
 			V3 = ComputeValue(ComputeTree.Son.Next.Next);
 			V4 = ComputeValue(ComputeTree.Son.Next.Next.Next);
-			if(V1 == null || V1.Type != EVarType.ArrayInt)
+			if(V1 == null || V1.Type != EVarType.IntArray)
 				return(null);
 			if(V2 == null || V2.Type != EVarType.Int ||
 				V3 == null || V3.Type != EVarType.Int)
@@ -2610,17 +2610,17 @@ namespace BrariTia.Runtime
 			V7 = ComputeValue(ComputeTree.Son.Next.Next.Next.Next.Next.Next);
 			if(V1 == null || V1.Type != EVarType.Int)
 				return(null);
-			if(V2 == null || V2.Type != EVarType.ArrayInt || V2.ArrayVar == null)
+			if(V2 == null || V2.Type != EVarType.IntArray || V2.ArrayVar == null)
 				return(null);
-			if(V3 == null || V3.Type != EVarType.ArrayDouble || V3.ArrayVar == null)
+			if(V3 == null || V3.Type != EVarType.DoubleArray || V3.ArrayVar == null)
 				return(null);
-			if(V4 == null || V4.Type != EVarType.ArrayDouble || V4.ArrayVar == null)
+			if(V4 == null || V4.Type != EVarType.DoubleArray || V4.ArrayVar == null)
 				return(null);
-			if(V5 == null || V5.Type != EVarType.ArrayDouble || V5.ArrayVar == null)
+			if(V5 == null || V5.Type != EVarType.DoubleArray || V5.ArrayVar == null)
 				return(null);
-			if(V6 == null || V6.Type != EVarType.ArrayDouble || V6.ArrayVar == null)
+			if(V6 == null || V6.Type != EVarType.DoubleArray || V6.ArrayVar == null)
 				return(null);
-			if(V7 == null || V7.Type != EVarType.ArrayDouble || V7.ArrayVar == null)
+			if(V7 == null || V7.Type != EVarType.DoubleArray || V7.ArrayVar == null)
 				return(null);
 			STData.AllDayLine.Script_SetDayLine(V1.IntValue,V2.ArrayVar.IntArray,
 				V3.ArrayVar.DoubleArray,V4.ArrayVar.DoubleArray,V5.ArrayVar.DoubleArray,

@@ -10,7 +10,7 @@ namespace BrariTia.Runtime
 	internal partial class RunTime
 	{
 		/// <summary>
-		/// CVar.Type 的取值，与 BrariTia.Var.EVarType 的序号相同；Now 为数组元素引用
+		/// CVar.Type 的取值，与 BrariTia.Var.EVarType 的名称和序号相同
 		/// </summary>
 		internal class EVarType
 		{
@@ -18,10 +18,10 @@ namespace BrariTia.Runtime
 			public const byte Int = (byte)BrariTia.Var.EVarType.Int;
 			public const byte Double = (byte)BrariTia.Var.EVarType.Double;
 			public const byte String = (byte)BrariTia.Var.EVarType.String;
-			public const byte ArrayInt = (byte)BrariTia.Var.EVarType.IntArray;
-			public const byte ArrayDouble = (byte)BrariTia.Var.EVarType.DoubleArray;
-			public const byte ArrayString = (byte)BrariTia.Var.EVarType.StringArray;
-			public const byte Now = (byte)BrariTia.Var.EVarType.ArrayElement;
+			public const byte IntArray = (byte)BrariTia.Var.EVarType.IntArray;
+			public const byte DoubleArray = (byte)BrariTia.Var.EVarType.DoubleArray;
+			public const byte StringArray = (byte)BrariTia.Var.EVarType.StringArray;
+			public const byte ArrayElement = (byte)BrariTia.Var.EVarType.ArrayElement;
 		}
 
 		// ++
@@ -73,7 +73,7 @@ namespace BrariTia.Runtime
 			V2.IntValue = Step;
 			V2.DoubleValue = Step;
 			V2.Type = V1.Type;
-			if(V1.Type == EVarType.Now && V1.ArrayVar != null)
+			if(V1.Type == EVarType.ArrayElement && V1.ArrayVar != null)
 				V2.Type = V1.ArrayVar.Type == EArrayVarType.Int ? EVarType.Int : EVarType.Double;
 			// 步进前的值：在V1的副本上加0，数组元素由此读入临时变量
 			CVar Zero = CVar.GetVarTempNull();
@@ -126,7 +126,7 @@ namespace BrariTia.Runtime
 				}
 				V = V1;
 			}
-			else if(V1.Type == EVarType.Now && V1.ArrayVar != null && V1.ArraySub >= 0)
+			else if(V1.Type == EVarType.ArrayElement && V1.ArrayVar != null && V1.ArraySub >= 0)
 			{
 				// 数组元素的结果放在临时变量中返回
 				V = V2.Temp == 1 ? V2 : CVar.GetVarTempNull();
