@@ -37,27 +37,27 @@ namespace BrariTia.Runtime
 		// +=
 		private static CVar MyPlusEval(CExpNode ComputeTree)
 		{
-			return(MyOpEval(ComputeTree,1));
+			return(MyOpEval(ComputeTree,EOperator.Plus));
 		}
 		// -=
 		private static CVar MyMinusEval(CExpNode ComputeTree)
 		{
-			return(MyOpEval(ComputeTree,2));
+			return(MyOpEval(ComputeTree,EOperator.Minus));
 		}
 		// *=
 		private static CVar MyMultiplyEval(CExpNode ComputeTree)
 		{
-			return(MyOpEval(ComputeTree,3));
+			return(MyOpEval(ComputeTree,EOperator.Multiply));
 		}
 		// /=
 		private static CVar MyDivideEval(CExpNode ComputeTree)
 		{
-			return(MyOpEval(ComputeTree,4));
+			return(MyOpEval(ComputeTree,EOperator.Divide));
 		}
 		// %=
 		private static CVar MyRemainderEval(CExpNode ComputeTree)
 		{
-			return(MyOpEval(ComputeTree,5));
+			return(MyOpEval(ComputeTree,EOperator.Remainder));
 		}
 
 		/// <summary>
@@ -78,8 +78,8 @@ namespace BrariTia.Runtime
 			// 步进前的值：在V1的副本上加0，数组元素由此读入临时变量
 			CVar Zero = CVar.GetVarTempNull();
 			Zero.Type = V2.Type;
-			CVar Old = MyEvalTo(V1.Clone(),Zero,1);
-			if(Old == null || MyEvalTo(V1,V2,1) == null)
+			CVar Old = MyEvalTo(V1.Clone(),Zero,EOperator.Plus);
+			if(Old == null || MyEvalTo(V1,V2,EOperator.Plus) == null)
 				return(null);
 			Old.Temp = 1;
 			return(Old);
@@ -88,7 +88,7 @@ namespace BrariTia.Runtime
 		/// <summary>
 		/// 复合赋值：右值无值时，命名变量变为Null，与赋值号相同
 		/// </summary>
-		private static CVar MyOpEval(CExpNode ComputeTree,int Op)
+		private static CVar MyOpEval(CExpNode ComputeTree,EOperator Op)
 		{
 			CVar V1 = Compute(ComputeTree.Son);
 			CVar V2 = ComputeValue(ComputeTree.Son.Next);
@@ -104,10 +104,10 @@ namespace BrariTia.Runtime
 		}
 
 		/// <summary>
-		/// 把 V1 Op V2 的结果写回V1（命名变量或数组元素）。Op：1加 2减 3乘 4除 5取模；
+		/// 把 V1 Op V2 的结果写回V1（命名变量或数组元素）。Op：加、减、乘、除或取模；
 		/// 字符串只能相加；整数除以0不给值，V1不变
 		/// </summary>
-		private static CVar MyEvalTo(CVar V1,CVar V2,int Op)
+		private static CVar MyEvalTo(CVar V1,CVar V2,EOperator Op)
 		{
 			CVar V;
 			byte	Type2 = V2.Type;
@@ -168,25 +168,25 @@ namespace BrariTia.Runtime
 					case EVarType.Int:
 						switch(Op)
 						{
-							case 1: V.IntValue += iValue; break;
-							case 2: V.IntValue -= iValue; break;
-							case 3: V.IntValue *= iValue; break;
-							case 4: V.IntValue /= iValue; break;
-							case 5: V.IntValue %= iValue; break;
+							case EOperator.Plus: V.IntValue += iValue; break;
+							case EOperator.Minus: V.IntValue -= iValue; break;
+							case EOperator.Multiply: V.IntValue *= iValue; break;
+							case EOperator.Divide: V.IntValue /= iValue; break;
+							case EOperator.Remainder: V.IntValue %= iValue; break;
 						}
 						break;
 					case EVarType.Double:
 						switch(Op)
 						{
-							case 1: V.DoubleValue += dValue; break;
-							case 2: V.DoubleValue -= dValue; break;
-							case 3: V.DoubleValue *= dValue; break;
-							case 4: V.DoubleValue /= dValue; break;
-							case 5: V.DoubleValue %= dValue; break;
+							case EOperator.Plus: V.DoubleValue += dValue; break;
+							case EOperator.Minus: V.DoubleValue -= dValue; break;
+							case EOperator.Multiply: V.DoubleValue *= dValue; break;
+							case EOperator.Divide: V.DoubleValue /= dValue; break;
+							case EOperator.Remainder: V.DoubleValue %= dValue; break;
 						}
 						break;
 					case EVarType.String:
-						if(Op != 1)
+						if(Op != EOperator.Plus)
 							return(null);
 						V.StringValue += sValue;
 						break;
