@@ -786,7 +786,7 @@ namespace BrariTia.Runtime
 					// The cast truncates the double result. 2 ** -1 = 0.5, which becomes 0.
 					// Results beyond the int range give an undefined int value rather than an
 					// error.
-					Return.IntValue = (int)System.Math.Pow((double)V1.IntValue,(double)V2.IntValue);
+					Return.IntValue = (int)System.Math.Pow(V1.IntValue,V2.IntValue);
 					return(Return);
 				case EVarType.Double:
 					if(V2.Type != EVarType.Double)
@@ -1404,7 +1404,7 @@ namespace BrariTia.Runtime
 				switch(V1.Type)
 				{
 					case EVarType.Int:
-						V1.IntValue = (int)System.Math.Pow((double)V1.IntValue,(double)V2.IntValue);
+						V1.IntValue = (int)System.Math.Pow(V1.IntValue,V2.IntValue);
 						return(V1);
 					case EVarType.Double:
 						V1.DoubleValue = System.Math.Pow(V1.DoubleValue,V2.DoubleValue);
@@ -1430,7 +1430,7 @@ namespace BrariTia.Runtime
 							return(null);
 						if(V2.Type != EVarType.Int)
 							return(null);
-						VT.IntArray[V1.ArraySub] = (int)System.Math.Pow((double)VT.IntArray[V1.ArraySub],(double)V2.IntValue);
+						VT.IntArray[V1.ArraySub] = (int)System.Math.Pow(VT.IntArray[V1.ArraySub],V2.IntValue);
 						V.Type = EVarType.Int;
 						V.IntValue = VT.IntArray[V1.ArraySub];
 						return(V);
@@ -2063,7 +2063,7 @@ namespace BrariTia.Runtime
 			try
 			{
 				System.DateTime d = new System.DateTime(iYear,iMonth,iDay);
-				t = d.AddDays((double)V2.IntValue);
+				t = d.AddDays(V2.IntValue);
 			}
 			catch
 			{
