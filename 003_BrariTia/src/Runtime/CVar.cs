@@ -209,15 +209,12 @@ namespace BrariTia.Runtime
 		}
 
 		/// <summary>
-		/// 判断当前栈是否是空
+		/// 判断变量是否为空
 		/// </summary>
 		/// <returns></returns>
 		public bool IsNull()
 		{
-			if(this.Type == (byte)EVarType.Null)
-				return true;
-			else
-				return false;
+			return this.Type == (byte)EVarType.Null;
 		}
 
 
