@@ -224,17 +224,17 @@ namespace SelmeTra {
         }
 
         private void frmSearchCondManage_KeyPress(object sender, KeyPressEventArgs e) {
-            // Escape (0x1B) sets DialogResult to Cancel, which closes the dialog when it is shown
+            // Escape (27) sets DialogResult to Cancel, which closes the dialog when it is shown
             // modally. KeyPreview lets the form see the key before the focused control.
-            if (e.KeyChar == '\x001b') {
-                base.DialogResult = DialogResult.Cancel;
+            if (e.KeyChar == (char)27) {
+                this.DialogResult = DialogResult.Cancel;
             }
         }
 
         private void frmSearchCondManage_Load(object sender, EventArgs e) {
             // The icon file is loaded from the application folder, and construction throws if it
             // is absent.
-            base.Icon = new Icon(Application.StartupPath + @"\stock.ico");
+            this.Icon = new Icon(Application.StartupPath + @"\stock.ico");
             ReadCond(this.trvtj);
         }
 
@@ -249,52 +249,52 @@ namespace SelmeTra {
             this.btnEditKind = new Button();
             this.trvtj = new TreeView();
             this.openFD = new OpenFileDialog();
-            base.SuspendLayout();
-            this.btnHelp.Location = new Point(0xd3, 0xca);
+            this.SuspendLayout();
+            this.btnHelp.Location = new Point(211, 202);
             this.btnHelp.Name = "btnHelp";
-            this.btnHelp.Size = new Size(80, 0x17);
-            this.btnHelp.TabIndex = 0x16;
+            this.btnHelp.Size = new Size(80, 23);
+            this.btnHelp.TabIndex = 22;
             this.btnHelp.Text = "帮助";
             this.btnHelp.Click += new EventHandler(this.btnHelp_Click);
-            this.btnOutTJ.Location = new Point(0xd3, 160);
+            this.btnOutTJ.Location = new Point(211, 160);
             this.btnOutTJ.Name = "btnOutTJ";
-            this.btnOutTJ.Size = new Size(80, 0x17);
-            this.btnOutTJ.TabIndex = 0x15;
+            this.btnOutTJ.Size = new Size(80, 23);
+            this.btnOutTJ.TabIndex = 21;
             this.btnOutTJ.Text = "导出条件...";
             this.btnOutTJ.Click += new EventHandler(this.btnOutTJ_Click);
-            this.btnClose.Location = new Point(0xd3, 230);
+            this.btnClose.Location = new Point(211, 230);
             this.btnClose.Name = "btnClose";
-            this.btnClose.Size = new Size(80, 0x17);
+            this.btnClose.Size = new Size(80, 23);
             this.btnClose.TabIndex = 20;
             this.btnClose.Text = "退出";
             this.btnClose.DialogResult = DialogResult.Cancel;
-            this.btnDelTJ.Location = new Point(0xd3, 0x84);
+            this.btnDelTJ.Location = new Point(211, 132);
             this.btnDelTJ.Name = "btnDelTJ";
-            this.btnDelTJ.Size = new Size(80, 0x17);
-            this.btnDelTJ.TabIndex = 0x13;
+            this.btnDelTJ.Size = new Size(80, 23);
+            this.btnDelTJ.TabIndex = 19;
             this.btnDelTJ.Text = "删除条件";
             this.btnDelTJ.Click += new EventHandler(this.btnDelTJ_Click);
-            this.btnInputTJ.Location = new Point(0xd3, 0x68);
+            this.btnInputTJ.Location = new Point(211, 104);
             this.btnInputTJ.Name = "btnInputTJ";
-            this.btnInputTJ.Size = new Size(80, 0x17);
-            this.btnInputTJ.TabIndex = 0x12;
+            this.btnInputTJ.Size = new Size(80, 23);
+            this.btnInputTJ.TabIndex = 18;
             this.btnInputTJ.Text = "导入条件...";
             this.btnInputTJ.Click += new EventHandler(this.btnInputTJ_Click);
-            this.btnAddKind.Location = new Point(0xd3, 0x40);
+            this.btnAddKind.Location = new Point(211, 64);
             this.btnAddKind.Name = "btnAddKind";
-            this.btnAddKind.Size = new Size(80, 0x17);
-            this.btnAddKind.TabIndex = 0x11;
+            this.btnAddKind.Size = new Size(80, 23);
+            this.btnAddKind.TabIndex = 17;
             this.btnAddKind.Text = "新增类别...";
             this.btnAddKind.Click += new EventHandler(this.btnAddKind_Click);
-            this.btnDelKind.Location = new Point(0xd3, 9);
+            this.btnDelKind.Location = new Point(211, 9);
             this.btnDelKind.Name = "btnDelKind";
-            this.btnDelKind.Size = new Size(80, 0x17);
-            this.btnDelKind.TabIndex = 0x10;
+            this.btnDelKind.Size = new Size(80, 23);
+            this.btnDelKind.TabIndex = 16;
             this.btnDelKind.Text = "删除类别";
             this.btnDelKind.Click += new EventHandler(this.btnDelKind_Click);
-            this.btnEditKind.Location = new Point(0xd3, 0x24);
+            this.btnEditKind.Location = new Point(211, 36);
             this.btnEditKind.Name = "btnEditKind";
-            this.btnEditKind.Size = new Size(80, 0x17);
+            this.btnEditKind.Size = new Size(80, 23);
             this.btnEditKind.TabIndex = 15;
             this.btnEditKind.Text = "编辑类别...";
             this.btnEditKind.Click += new EventHandler(this.btnEditKind_Click);
@@ -306,31 +306,31 @@ namespace SelmeTra {
             this.trvtj.Location = new Point(0, 0);
             this.trvtj.Name = "trvtj";
             this.trvtj.SelectedImageIndex = -1;
-            this.trvtj.Size = new Size(200, 0x10a);
+            this.trvtj.Size = new Size(200, 266);
             this.trvtj.TabIndex = 14;
             this.trvtj.AfterSelect += new TreeViewEventHandler(this.trvtj_AfterSelect);
             this.AutoScaleBaseSize = new Size(6, 14);
-            base.ClientSize = new Size(0x12a, 0x10a);
-            base.Controls.Add(this.btnHelp);
-            base.Controls.Add(this.btnOutTJ);
-            base.Controls.Add(this.btnClose);
-            base.Controls.Add(this.btnDelTJ);
-            base.Controls.Add(this.btnInputTJ);
-            base.Controls.Add(this.btnAddKind);
-            base.Controls.Add(this.btnDelKind);
-            base.Controls.Add(this.btnEditKind);
-            base.Controls.Add(this.trvtj);
-            base.KeyPreview = true;
-            base.MaximizeBox = false;
-            base.MinimizeBox = false;
-            base.Name = "frmSearchCondManage";
-            base.ShowInTaskbar = false;
-            base.StartPosition = FormStartPosition.CenterScreen;
+            this.ClientSize = new Size(298, 266);
+            this.Controls.Add(this.btnHelp);
+            this.Controls.Add(this.btnOutTJ);
+            this.Controls.Add(this.btnClose);
+            this.Controls.Add(this.btnDelTJ);
+            this.Controls.Add(this.btnInputTJ);
+            this.Controls.Add(this.btnAddKind);
+            this.Controls.Add(this.btnDelKind);
+            this.Controls.Add(this.btnEditKind);
+            this.Controls.Add(this.trvtj);
+            this.KeyPreview = true;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "frmSearchCondManage";
+            this.ShowInTaskbar = false;
+            this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "组合条件管理";
-            base.KeyDown += new KeyEventHandler(this.frmSearchCondManage_KeyDown);
-            base.KeyPress += new KeyPressEventHandler(this.frmSearchCondManage_KeyPress);
-            base.Load += new EventHandler(this.frmSearchCondManage_Load);
-            base.ResumeLayout(false);
+            this.KeyDown += new KeyEventHandler(this.frmSearchCondManage_KeyDown);
+            this.KeyPress += new KeyPressEventHandler(this.frmSearchCondManage_KeyPress);
+            this.Load += new EventHandler(this.frmSearchCondManage_Load);
+            this.ResumeLayout(false);
         }
 
         private void InputCond(string FromF, string ToF) {

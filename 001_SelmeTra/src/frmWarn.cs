@@ -474,7 +474,7 @@ namespace SelmeTra
 		{
 			// 27 is the Escape character. Setting DialogResult closes the form when it is shown
 			// modally. KeyPreview lets the form see the key first.
-			if ((int)e.KeyChar == 27)
+			if (e.KeyChar == 27)
 			{
 				this.DialogResult = DialogResult.Cancel;
 			}
