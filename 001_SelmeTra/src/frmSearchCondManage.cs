@@ -82,7 +82,7 @@ namespace SelmeTra {
         private void btnDelTJ_Click(object sender, EventArgs e) {
             string xmlFile = "";
             string tagName = "";
-            // A condition node is two levels below its root, so Parent.Parent identifies the kind
+            // A condition root is two levels below its root, so Parent.Parent identifies the kind
             // and Parent gives the category file.
             if (this.trvtj.SelectedNode.Parent.Parent.Text == Search.UserCond) {
                 xmlFile = Search.UserCondPath() + this.trvtj.SelectedNode.Parent.Text + ".cond";
@@ -95,12 +95,12 @@ namespace SelmeTra {
             XmlDocument document = new XmlDocument();
             document.Load(xmlFile);
             XmlNodeList elementsByTagName = document.GetElementsByTagName(tagName);
-            XmlNode node = document.SelectSingleNode("//root");
-            foreach (XmlNode node2 in elementsByTagName) {
+            XmlNode root = document.SelectSingleNode("//root");
+            foreach (XmlNode cond in elementsByTagName) {
                 // Names are compared after trimming. Only the first element with that name is
                 // removed.
-                if (node2.SelectSingleNode("name").InnerText.Trim() == this.trvtj.SelectedNode.Text) {
-                    node.RemoveChild(node2);
+                if (cond.SelectSingleNode("name").InnerText.Trim() == this.trvtj.SelectedNode.Text) {
+                    root.RemoveChild(cond);
                     break;
                 }
             }
@@ -335,14 +335,14 @@ namespace SelmeTra {
 
         private void InputCond(string FromF, string ToF) {
             string xmlFile = "";
-            string str2 = "";
-            string str3 = "";
-            string str4 = "";
-            string str5 = "";
-            string str6 = "";
-            string str7 = "";
-            string str8 = "";
-            string str9 = "";
+            string name = "";
+            string author = "";
+            string version = "";
+            string data = "";
+            string memo = "";
+            string content = "";
+            string paraList = "";
+            string script = "";
             XmlDocument document = new XmlDocument();
             try {
                 document.Load(FromF);
@@ -350,14 +350,14 @@ namespace SelmeTra {
                 // SelectSingleNode return null, and the resulting exception is caught below and
                 // reported as a bad format, the same as an unparsable file.
                 foreach (XmlNode node in document.GetElementsByTagName("cond")) {
-                    str2 = node.SelectSingleNode("name").InnerText.Trim();
-                    str3 = node.SelectSingleNode("author").InnerText.Trim();
-                    str4 = node.SelectSingleNode("version").InnerText.Trim();
-                    str5 = node.SelectSingleNode("data").InnerText.Trim();
-                    str6 = node.SelectSingleNode("memo").InnerText.Trim();
-                    str7 = node.SelectSingleNode("content").InnerText.Trim();
-                    str8 = node.SelectSingleNode("paralist").InnerText.Trim();
-                    str9 = node.SelectSingleNode("script").InnerText.Trim();
+                    name = node.SelectSingleNode("name").InnerText.Trim();
+                    author = node.SelectSingleNode("author").InnerText.Trim();
+                    version = node.SelectSingleNode("version").InnerText.Trim();
+                    data = node.SelectSingleNode("data").InnerText.Trim();
+                    memo = node.SelectSingleNode("memo").InnerText.Trim();
+                    content = node.SelectSingleNode("content").InnerText.Trim();
+                    paraList = node.SelectSingleNode("paralist").InnerText.Trim();
+                    script = node.SelectSingleNode("script").InnerText.Trim();
                     break;
                 }
             }
@@ -368,12 +368,12 @@ namespace SelmeTra {
             xmlFile = Search.UserCondPath() + this.trvtj.SelectedNode.Text + ".cond";
             // Keeps asking until the name is unique among the selected category's conditions.
             // Cancelling returns before the target file is touched, so nothing is written.
-            while (this.ExistsName(str2)) {
-                frmSearchManageKindEdit edit = new frmSearchManageKindEdit(str2, "条件名称重复");
+            while (this.ExistsName(name)) {
+                frmSearchManageKindEdit edit = new frmSearchManageKindEdit(name, "条件名称重复");
                 edit.ShowDialog();
                 edit.Dispose();
                 if (edit.DialogResult == DialogResult.OK) {
-                    str2 = edit.gs_Name;
+                    name = edit.gs_Name;
                 }
                 else {
                     return;
@@ -382,63 +382,63 @@ namespace SelmeTra {
             // Reusing the document discards the imported file's content; the field values were
             // already copied into locals above.
             document.Load(xmlFile);
-            XmlNode newChild = document.SelectSingleNode("//root");
-            XmlElement node4 = document.CreateElement("cond");
-            XmlElement node5 = document.CreateElement("name");
-            node5.InnerText = str2;
-            node4.AppendChild(node5);
-            XmlElement node6 = document.CreateElement("type");
+            XmlNode root = document.SelectSingleNode("//root");
+            XmlElement condNode = document.CreateElement("cond");
+            XmlElement nameNode = document.CreateElement("name");
+            nameNode.InnerText = name;
+            condNode.AppendChild(nameNode);
+            XmlElement typeNode = document.CreateElement("type");
             // Imported conditions are always stamped with this type, whatever the source file
             // held.
-            node6.InnerText = "用户";
-            node4.AppendChild(node6);
-            XmlElement node7 = document.CreateElement("author");
-            node7.InnerText = str3;
-            node4.AppendChild(node7);
-            XmlElement node8 = document.CreateElement("version");
-            node8.InnerText = str4;
-            node4.AppendChild(node8);
-            XmlElement node9 = document.CreateElement("data");
-            node9.InnerText = str5;
-            node4.AppendChild(node9);
-            XmlElement node10 = document.CreateElement("memo");
-            node10.InnerText = str6;
-            node4.AppendChild(node10);
-            XmlElement node11 = document.CreateElement("content");
-            node11.InnerText = str7;
-            node4.AppendChild(node11);
-            XmlElement node12 = document.CreateElement("paralist");
-            node12.InnerText = str8;
-            node4.AppendChild(node12);
-            XmlElement node13 = document.CreateElement("script");
-            node13.InnerText = str9;
-            node4.AppendChild(node13);
-            newChild.AppendChild(node4);
+            typeNode.InnerText = "用户";
+            condNode.AppendChild(typeNode);
+            XmlElement authorNode = document.CreateElement("author");
+            authorNode.InnerText = author;
+            condNode.AppendChild(authorNode);
+            XmlElement versionNode = document.CreateElement("version");
+            versionNode.InnerText = version;
+            condNode.AppendChild(versionNode);
+            XmlElement dataNode = document.CreateElement("data");
+            dataNode.InnerText = data;
+            condNode.AppendChild(dataNode);
+            XmlElement memoNode = document.CreateElement("memo");
+            memoNode.InnerText = memo;
+            condNode.AppendChild(memoNode);
+            XmlElement contentNode = document.CreateElement("content");
+            contentNode.InnerText = content;
+            condNode.AppendChild(contentNode);
+            XmlElement paraListNode = document.CreateElement("paralist");
+            paraListNode.InnerText = paraList;
+            condNode.AppendChild(paraListNode);
+            XmlElement scriptNode = document.CreateElement("script");
+            scriptNode.InnerText = script;
+            condNode.AppendChild(scriptNode);
+            root.AppendChild(condNode);
             document.Save(xmlFile);
-            this.trvtj.SelectedNode.Nodes.Add(str2);
+            this.trvtj.SelectedNode.Nodes.Add(name);
             STPub.Prompt("文件导入成功！", "导入");
         }
 
         private void InputConds(string FromF, string ToF) {
             string xmlFile = "";
-            string str2 = "";
-            string str3 = "";
-            string str4 = "";
-            string str5 = "";
-            string str6 = "";
-            string str7 = "";
+            string name = "";
+            string author = "";
+            string version = "";
+            string data = "";
+            string memo = "";
+            string formula = "";
             XmlDocument document = new XmlDocument();
             try {
                 document.Load(FromF);
                 // Only the first <conds> element is read; missing children end up in the catch
                 // below.
                 foreach (XmlNode node in document.GetElementsByTagName("conds")) {
-                    str2 = node.SelectSingleNode("name").InnerText.Trim();
-                    str3 = node.SelectSingleNode("author").InnerText.Trim();
-                    str4 = node.SelectSingleNode("version").InnerText.Trim();
-                    str5 = node.SelectSingleNode("data").InnerText.Trim();
-                    str6 = node.SelectSingleNode("memo").InnerText.Trim();
-                    str7 = node.SelectSingleNode("fomula").InnerText.Trim();
+                    name = node.SelectSingleNode("name").InnerText.Trim();
+                    author = node.SelectSingleNode("author").InnerText.Trim();
+                    version = node.SelectSingleNode("version").InnerText.Trim();
+                    data = node.SelectSingleNode("data").InnerText.Trim();
+                    memo = node.SelectSingleNode("memo").InnerText.Trim();
+                    formula = node.SelectSingleNode("fomula").InnerText.Trim();
                     break;
                 }
             }
@@ -449,100 +449,100 @@ namespace SelmeTra {
             xmlFile = Search.UserCondsPath() + this.trvtj.SelectedNode.Text + ".conds";
             // Same rename loop as InputCond, checked against the selected category's combined
             // conditions.
-            while (this.ExistsName(str2)) {
-                frmSearchManageKindEdit edit = new frmSearchManageKindEdit(str2, "组合名称重复");
+            while (this.ExistsName(name)) {
+                frmSearchManageKindEdit edit = new frmSearchManageKindEdit(name, "组合名称重复");
                 edit.ShowDialog();
                 edit.Dispose();
                 if (edit.DialogResult == DialogResult.OK) {
-                    str2 = edit.gs_Name;
+                    name = edit.gs_Name;
                 }
                 else {
                     return;
                 }
             }
             document.Load(xmlFile);
-            XmlNode newChild = document.SelectSingleNode("//root");
-            XmlElement node3 = document.CreateElement("conds");
-            XmlElement node4 = document.CreateElement("name");
-            node4.InnerText = str2;
-            node3.AppendChild(node4);
-            XmlElement node5 = document.CreateElement("type");
-            node5.InnerText = "用户";
-            node3.AppendChild(node5);
-            XmlElement node6 = document.CreateElement("author");
-            node6.InnerText = str3;
-            node3.AppendChild(node6);
-            XmlElement node7 = document.CreateElement("version");
-            node7.InnerText = str4;
-            node3.AppendChild(node7);
-            XmlElement node8 = document.CreateElement("data");
-            node8.InnerText = str5;
-            node3.AppendChild(node8);
-            XmlElement node9 = document.CreateElement("memo");
-            node9.InnerText = str6;
-            node3.AppendChild(node9);
-            XmlElement node10 = document.CreateElement("fomula");
-            node10.InnerText = str7;
-            node3.AppendChild(node10);
-            newChild.AppendChild(node3);
+            XmlNode root = document.SelectSingleNode("//root");
+            XmlElement condsNode = document.CreateElement("conds");
+            XmlElement nameNode = document.CreateElement("name");
+            nameNode.InnerText = name;
+            condsNode.AppendChild(nameNode);
+            XmlElement typeNode = document.CreateElement("type");
+            typeNode.InnerText = "用户";
+            condsNode.AppendChild(typeNode);
+            XmlElement authorNode = document.CreateElement("author");
+            authorNode.InnerText = author;
+            condsNode.AppendChild(authorNode);
+            XmlElement versionNode = document.CreateElement("version");
+            versionNode.InnerText = version;
+            condsNode.AppendChild(versionNode);
+            XmlElement dataNode = document.CreateElement("data");
+            dataNode.InnerText = data;
+            condsNode.AppendChild(dataNode);
+            XmlElement memoNode = document.CreateElement("memo");
+            memoNode.InnerText = memo;
+            condsNode.AppendChild(memoNode);
+            XmlElement formulaNode = document.CreateElement("fomula");
+            formulaNode.InnerText = formula;
+            condsNode.AppendChild(formulaNode);
+            root.AppendChild(condsNode);
             document.Save(xmlFile);
-            this.trvtj.SelectedNode.Nodes.Add(str2);
+            this.trvtj.SelectedNode.Nodes.Add(name);
             STPub.Prompt("文件导入成功！", "导入");
         }
 
         private void OutCond(string FromF, string Name, string ToF) {
-            string str = "";
-            string str2 = "";
-            string str3 = "";
-            string str4 = "";
-            string str5 = "";
-            string str6 = "";
-            string str7 = "";
+            string author = "";
+            string version = "";
+            string data = "";
+            string memo = "";
+            string content = "";
+            string paraList = "";
+            string script = "";
             XmlDocument document = new XmlDocument();
             document.Load(FromF);
             // If no element matches Name, the locals stay empty and the export still writes a
             // condition with empty fields.
             foreach (XmlNode node in document.GetElementsByTagName("cond")) {
                 if (node.SelectSingleNode("name").InnerText.Trim() == Name) {
-                    str = node.SelectSingleNode("author").InnerText.Trim();
-                    str2 = node.SelectSingleNode("version").InnerText.Trim();
-                    str3 = node.SelectSingleNode("data").InnerText.Trim();
-                    str4 = node.SelectSingleNode("memo").InnerText.Trim();
-                    str7 = node.SelectSingleNode("script").InnerText.Trim();
-                    str5 = node.SelectSingleNode("content").InnerText.Trim();
-                    str6 = node.SelectSingleNode("paralist").InnerText.Trim();
+                    author = node.SelectSingleNode("author").InnerText.Trim();
+                    version = node.SelectSingleNode("version").InnerText.Trim();
+                    data = node.SelectSingleNode("data").InnerText.Trim();
+                    memo = node.SelectSingleNode("memo").InnerText.Trim();
+                    script = node.SelectSingleNode("script").InnerText.Trim();
+                    content = node.SelectSingleNode("content").InnerText.Trim();
+                    paraList = node.SelectSingleNode("paralist").InnerText.Trim();
                     break;
                 }
             }
             // The matched values must be read before LoadXml replaces the document. LoadXml parses
             // this concatenated text, so each field is escaped first, as frmSearchManage does.
-            string xml = "<?xml version='1.0' encoding='utf-8' ?><root><cond><name>" + System.Security.SecurityElement.Escape(Name) + "</name><type>用户</type><author>" + System.Security.SecurityElement.Escape(str) + "</author><version>" + System.Security.SecurityElement.Escape(str2) + "</version><data>" + System.Security.SecurityElement.Escape(str3) + "</data><memo>" + System.Security.SecurityElement.Escape(str4) + "</memo><content>" + System.Security.SecurityElement.Escape(str5) + "</content><paralist>" + System.Security.SecurityElement.Escape(str6) + "</paralist><script>" + STPub.StrToXmlStr(str7) + "</script></cond></root>";
+            string xml = "<?xml version='1.0' encoding='utf-8' ?><root><cond><name>" + System.Security.SecurityElement.Escape(Name) + "</name><type>用户</type><author>" + System.Security.SecurityElement.Escape(author) + "</author><version>" + System.Security.SecurityElement.Escape(version) + "</version><data>" + System.Security.SecurityElement.Escape(data) + "</data><memo>" + System.Security.SecurityElement.Escape(memo) + "</memo><content>" + System.Security.SecurityElement.Escape(content) + "</content><paralist>" + System.Security.SecurityElement.Escape(paraList) + "</paralist><script>" + STPub.StrToXmlStr(script) + "</script></cond></root>";
             document.LoadXml(xml);
             document.Save(ToF);
             STPub.Prompt("文件导出完成！", "导出");
         }
 
         private void OutConds(string FromF, string Name, string ToF) {
-            string str = "";
-            string str2 = "";
-            string str3 = "";
-            string str4 = "";
-            string str5 = "";
+            string author = "";
+            string version = "";
+            string data = "";
+            string memo = "";
+            string formula = "";
             XmlDocument document = new XmlDocument();
             document.Load(FromF);
             foreach (XmlNode node in document.GetElementsByTagName("conds")) {
                 if (node.SelectSingleNode("name").InnerText.Trim() == Name) {
-                    str = node.SelectSingleNode("author").InnerText.Trim();
-                    str2 = node.SelectSingleNode("version").InnerText.Trim();
-                    str3 = node.SelectSingleNode("data").InnerText.Trim();
-                    str4 = node.SelectSingleNode("memo").InnerText.Trim();
-                    str5 = node.SelectSingleNode("fomula").InnerText.Trim();
+                    author = node.SelectSingleNode("author").InnerText.Trim();
+                    version = node.SelectSingleNode("version").InnerText.Trim();
+                    data = node.SelectSingleNode("data").InnerText.Trim();
+                    memo = node.SelectSingleNode("memo").InnerText.Trim();
+                    formula = node.SelectSingleNode("fomula").InnerText.Trim();
                     break;
                 }
             }
             // Same order as OutCond: read the matched values first, then replace the document with
             // the exported text.
-            string xml = "<?xml version='1.0' encoding='utf-8' ?><root><conds><name>" + System.Security.SecurityElement.Escape(Name) + "</name><type>用户</type><author>" + System.Security.SecurityElement.Escape(str) + "</author><version>" + System.Security.SecurityElement.Escape(str2) + "</version><data>" + System.Security.SecurityElement.Escape(str3) + "</data><memo>" + System.Security.SecurityElement.Escape(str4) + "</memo><fomula>" + STPub.StrToXmlStr(str5) + "</fomula></conds></root>";
+            string xml = "<?xml version='1.0' encoding='utf-8' ?><root><conds><name>" + System.Security.SecurityElement.Escape(Name) + "</name><type>用户</type><author>" + System.Security.SecurityElement.Escape(author) + "</author><version>" + System.Security.SecurityElement.Escape(version) + "</version><data>" + System.Security.SecurityElement.Escape(data) + "</data><memo>" + System.Security.SecurityElement.Escape(memo) + "</memo><fomula>" + STPub.StrToXmlStr(formula) + "</fomula></conds></root>";
             document.LoadXml(xml);
             document.Save(ToF);
             STPub.Prompt("文件导出完成！", "导出");
@@ -556,26 +556,26 @@ namespace SelmeTra {
         /// </summary>
         public static void ReadCond(TreeView trv) {
             trv.Nodes.Clear();
-            TreeNode node = trv.Nodes.Add(Search.UserCond);
+            TreeNode root = trv.Nodes.Add(Search.UserCond);
             string[] files = Directory.GetFiles(Search.UserCondPath(), "*.cond");
             for (int i = 0; i < files.Length; i++) {
-                TreeNode node2 = node.Nodes.Add(Path.GetFileNameWithoutExtension(files[i]));
+                TreeNode kind = root.Nodes.Add(Path.GetFileNameWithoutExtension(files[i]));
                 XmlDocument document = new XmlDocument();
                 document.Load(files[i]);
-                foreach (XmlNode node3 in document.GetElementsByTagName("cond")) {
+                foreach (XmlNode cond in document.GetElementsByTagName("cond")) {
                     // Untrimmed text is used here, while the delete, export and rename checks
                     // compare trimmed names.
-                    node2.Nodes.Add(node3.SelectSingleNode("name").InnerText);
+                    kind.Nodes.Add(cond.SelectSingleNode("name").InnerText);
                 }
             }
-            node = trv.Nodes.Add(Search.UserConds);
+            root = trv.Nodes.Add(Search.UserConds);
             files = Directory.GetFiles(Search.UserCondsPath(), "*.conds");
             for (int j = 0; j < files.Length; j++) {
-                TreeNode node4 = node.Nodes.Add(Path.GetFileNameWithoutExtension(files[j]));
-                XmlDocument document2 = new XmlDocument();
-                document2.Load(files[j]);
-                foreach (XmlNode node5 in document2.GetElementsByTagName("conds")) {
-                    node4.Nodes.Add(node5.SelectSingleNode("name").InnerText);
+                TreeNode kind = root.Nodes.Add(Path.GetFileNameWithoutExtension(files[j]));
+                XmlDocument document = new XmlDocument();
+                document.Load(files[j]);
+                foreach (XmlNode conds in document.GetElementsByTagName("conds")) {
+                    kind.Nodes.Add(conds.SelectSingleNode("name").InnerText);
                 }
             }
             // The tree is fully expanded so every condition is visible without clicking.
