@@ -72,7 +72,7 @@ namespace SelmeTra
 		private MenuItem nAddBlock;
         private TextBox txtNum;
         private Button btnResultSearch;
-		private bool flag=false;
+		private bool IsAreaLoaded=false;
 		private bool IsClickClass=false;
 		private bool IsClickSon=false;
 
@@ -226,12 +226,12 @@ namespace SelmeTra
 			fm.ShowDialog();
 			if(fm.DialogResult==DialogResult.Yes)
 			{
-				// flag is cleared while the tree is reloaded so trv_AfterCheck does not cascade
-				// checks during the rebuild.
-				flag =false;
+				// IsAreaLoaded is cleared while the tree is reloaded so trv_AfterCheck does not
+				// cascade checks during the rebuild.
+				IsAreaLoaded=false;
 				Search.ReadSearchArea(trv);
 				STPub.SetParentSelect(trv);
-				flag=true;
+				IsAreaLoaded=true;
 			}
 		}
 
@@ -1096,7 +1096,7 @@ namespace SelmeTra
 		/// </summary>
 		private void trv_AfterCheck(object sender, System.Windows.Forms.TreeViewEventArgs e)
 		{
-		   if(flag)
+		   if(IsAreaLoaded)
 		   {
 				if(e.Node.Parent==null)
 				{
@@ -1235,9 +1235,9 @@ namespace SelmeTra
 			Search.ReadSearchArea(trv);
 			STPub.SetParentSelect(trv);
 			ReadSearch();
-			// flag is set only after the initial load, so restoring saved checks does not trigger
-			// the cascade.
-			flag=true;
+			// IsAreaLoaded is set only after the initial load, so restoring saved checks does not
+			// trigger the cascade.
+			IsAreaLoaded=true;
 			// Selecting the first script of the first system file raises trvtj_AfterSelect, which
 			// fills the editor.
 			if(trvtj.Nodes.Count >0 && trvtj.Nodes[0].Nodes.Count >0 && trvtj.Nodes[0].Nodes[0].Nodes.Count>0)

@@ -28,7 +28,7 @@ namespace STData.Global
         /// </summary>
         static private void SortString(int[] aInt, String[] aString, int i0, int j0)
         {
-            int temp, flag;
+            int temp, hole;
             int i = i0, j = j0;
 
             if (j - i < 1)
@@ -51,40 +51,40 @@ namespace STData.Global
             if (String.Compare(aString[aInt[i]], aString[aInt[j]]) > 0)
             {
                 if (String.Compare(aString[aInt[j]], aString[aInt[center]]) > 0)
-                    flag = j;
+                    hole = j;
                 else if (String.Compare(aString[aInt[i]], aString[aInt[center]]) >= 0)
-                    flag = center;
+                    hole = center;
                 else
-                    flag = i;
+                    hole = i;
             }
             else
             {
                 if (String.Compare(aString[aInt[j]], aString[aInt[center]]) < 0)
-                    flag = j;
+                    hole = j;
                 else if (String.Compare(aString[aInt[i]], aString[aInt[center]]) <= 0)
-                    flag = center;
+                    hole = center;
                 else
-                    flag = i;
+                    hole = i;
             }
 
             // The pivot's slot becomes a hole; the scan fills it from whichever side holds a value
             // on the wrong side, then moves the hole there.
-            temp = aInt[flag];
-            if (i == flag)
+            temp = aInt[hole];
+            if (i == hole)
                 i++;
-            if (j == flag)
+            if (j == hole)
                 j--;
 
             while (i < j + 1)
             {
                 // While the hole lies right of i, scan from the left for elements greater than the
                 // pivot; once it lies left, scan from the right for smaller ones.
-                if (i < flag)
+                if (i < hole)
                 {
                     if (String.Compare(aString[aInt[i]], aString[temp]) > 0)
                     {
-                        aInt[flag] = aInt[i];
-                        flag = i;
+                        aInt[hole] = aInt[i];
+                        hole = i;
                     }
                     ++i;
                 }
@@ -92,17 +92,17 @@ namespace STData.Global
                 {
                     if (String.Compare(aString[aInt[j]], aString[temp]) < 0)
                     {
-                        aInt[flag] = aInt[j];
-                        flag = j;
+                        aInt[hole] = aInt[j];
+                        hole = j;
                     }
                     --j;
                 }
             }
             // The hole ends at the pivot's final position; the two sides are then sorted
             // recursively, so very deep ranges cost stack depth.
-            aInt[flag] = temp;
-            SortString(aInt, aString, i0, flag - 1);
-            SortString(aInt, aString, flag + 1, j0);
+            aInt[hole] = temp;
+            SortString(aInt, aString, i0, hole - 1);
+            SortString(aInt, aString, hole + 1, j0);
         }
 
         /// <summary>
@@ -120,7 +120,7 @@ namespace STData.Global
 
         static private void SortDouble(int[] aInt, double[] aDouble, int i0, int j0)
         {
-            int temp, flag;
+            int temp, hole;
             int i = i0, j = j0;
 
             if (j - i < 1)
@@ -140,36 +140,36 @@ namespace STData.Global
             if (aDouble[aInt[i]] > aDouble[aInt[j]])
             {
                 if (aDouble[aInt[j]] > aDouble[aInt[center]])
-                    flag = j;
+                    hole = j;
                 else if (aDouble[aInt[i]] >= aDouble[aInt[center]])
-                    flag = center;
+                    hole = center;
                 else
-                    flag = i;
+                    hole = i;
             }
             else
             {
                 if (aDouble[aInt[j]] < aDouble[aInt[center]])
-                    flag = j;
+                    hole = j;
                 else if (aDouble[aInt[i]] <= aDouble[aInt[center]])
-                    flag = center;
+                    hole = center;
                 else
-                    flag = i;
+                    hole = i;
             }
 
-            temp = aInt[flag];
-            if (i == flag)
+            temp = aInt[hole];
+            if (i == hole)
                 i++;
-            if (j == flag)
+            if (j == hole)
                 j--;
 
             while (i < j + 1)
             {
-                if (i < flag)
+                if (i < hole)
                 {
                     if (aDouble[aInt[i]] > aDouble[temp])
                     {
-                        aInt[flag] = aInt[i];
-                        flag = i;
+                        aInt[hole] = aInt[i];
+                        hole = i;
                     }
                     ++i;
                 }
@@ -177,15 +177,15 @@ namespace STData.Global
                 {
                     if (aDouble[aInt[j]] < aDouble[temp])
                     {
-                        aInt[flag] = aInt[j];
-                        flag = j;
+                        aInt[hole] = aInt[j];
+                        hole = j;
                     }
                     --j;
                 }
             }
-            aInt[flag] = temp;
-            SortDouble(aInt, aDouble, i0, flag - 1);
-            SortDouble(aInt, aDouble, flag + 1, j0);
+            aInt[hole] = temp;
+            SortDouble(aInt, aDouble, i0, hole - 1);
+            SortDouble(aInt, aDouble, hole + 1, j0);
         }
     
     }
